@@ -1,0 +1,9 @@
+using System.Globalization;
+
+namespace Codeer.LowCode.Blazor.Designer
+{
+    static class CultureResolver
+    {
+        public static CultureInfo CurrentUICulture => CultureInfo.CurrentUICulture;
+    }
+}

@@ -1,0 +1,13 @@
+using Codeer.LowCode.Blazor.Repository.Design;
+
+namespace Codeer.LowCode.Blazor.Designer.Extensions
+{
+	internal static class CanvasLayoutDesignExtension
+	{
+		internal static GridRow GetPsuedoRow(this CanvasLayoutDesign design)
+		{
+			return new RowProxy(design);
+		}
+
+	}
+}

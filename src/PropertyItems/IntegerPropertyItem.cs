@@ -1,0 +1,18 @@
+using Codeer.LowCode.Blazor.Designer.ViewModels.Base;
+using Codeer.LowCode.Blazor.Designer.PropertyItems.Base;
+using Codeer.LowCode.Blazor.Designer.Views.Tabs;
+using Codeer.LowCode.Blazor.Designer.PropertyItems.Base.PropertyEditorInfo;
+using Codeer.LowCode.Blazor.Designer.Attributes;
+
+namespace Codeer.LowCode.Blazor.Designer.PropertyItems
+{
+    internal class IntegerPropertyItem : PropertyItemBase<int>
+    {
+        public IntegerPropertyItem(AbstractPropertyControlViewModel parent, object sourceObject, IPropertyInfo propertyInfo) : base(parent, propertyInfo)
+        {
+            Value = PropertyBinder.Bind<int, object?>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
+        }
+
+        public override Reactive.Bindings.ReactiveProperty<int> Value { get; }
+    }
+}

@@ -1,0 +1,170 @@
+using AvalonDock.Layout;
+using Codeer.LowCode.Blazor;
+using Codeer.LowCode.Blazor.DesignLogic;
+using Codeer.LowCode.Blazor.DesignLogic.Location;
+using Codeer.LowCode.Blazor.Designer.Extensibility;
+using Codeer.LowCode.Blazor.Designer.Extensions;
+using Codeer.LowCode.Blazor.Designer.ViewModels;
+using Codeer.LowCode.Blazor.Designer.Views;
+using Codeer.LowCode.Blazor.Designer.Views.Controls;
+using Codeer.LowCode.Blazor.Designer.Views.Controls.Base;
+using Codeer.LowCode.Blazor.Designer.Views.Editors;
+using Codeer.LowCode.Blazor.Repository.Design;
+using Microsoft.AspNetCore.Components.WebView.Wpf;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Web.WebView2.Core;
+using Microsoft.Web.WebView2.Wpf;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+
+namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
+{
+    /// <summary>
+    /// ListLayoutControl.xaml の相互作用ロジック
+    /// </summary>
+    partial class ListLayoutControl : UserControl, IBlazorControl, IActivation, IAIUser, IModuleListLayoutEditor
+    {
+        private readonly LayoutDocument _document;
+
+        /// <summary>
+        /// The module name.
+        /// </summary>
+        private readonly string _name;
+
+        private readonly DesignerViewModel _viewModel;
+
+        /// <summary>
+        /// CreateListLayoutChat
+        /// </summary>
+        static public Func<IModuleListLayoutEditor, IAIChat> CreateListLayoutChat { get; internal set; }
+
+        public ListLayoutControl(DesignerViewModel viewModel, string name, LayoutDocument document)
+        {
+            _name = name;
+            _viewModel = viewModel;
+            _document = document;
+            InitializeComponent();
+
+            BlazorWebViewElement.RootComponents[0].Parameters = new Dictionary<string, object?>{
+                { "ModuleName", name },
+                { "ViewModel", viewModel },
+                { "Loaded", new Action(BlazorLoaded) }
+            };
+
+            WebView2Extensions.InstallExtraScripts(BlazorWebViewElement);
+        }
+
+        public void OpenDevToolsWindow() => BlazorWebViewElement.WebView.CoreWebView2.OpenDevToolsWindow();
+
+        protected override void OnPreviewGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnPreviewGotKeyboardFocus(e);
+            if (e.OriginalSource is WebView2) return;
+
+            // By giving the BlazorWebView focus, the focus will be automatically given to the first input element, for example form control.
+            Dispatcher.BeginInvoke(new Action(() => {
+                BlazorWebViewElement.WebView.Focus();
+
+                // Sometimes the code above will leave the keyboard focus on the root of the BlazorWebView's WebView.
+                // This will ensure that focus goes from there to the first tabbable element in the web content.
+                BlazorWebViewElement.WebView.CoreWebView2?.ExecuteScriptAsync("document.getElementById('blazor_focuselement').focus({preventScroll:true});");
+            }), DispatcherPriority.ApplicationIdle);
+        }
+
+        private void BlazorLoaded()
+        {
+            var mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+            BlazorWebViewElement.WebView.GotFocus += (_, _) => mainControlManager.SetActiveDocument(_document);
+            OnActivate();
+        }
+
+        /// <summary>
+        /// On activate.
+        /// </summary>
+        public void OnActivate()
+        {
+            var module = GetRootLayout();
+            if (module == null) return;
+            DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Property.SetDocumentItem(_name, module, ModuleWindowType.ListLayout);
+            ActivateAiChat(false);
+        }
+
+        /// <summary>
+        /// Set focus.
+        /// </summary>
+        public async void SetFocus()
+        {
+            await KeyboardEx.ClearFocusAsync();
+            // Set focus to Webview2.
+            await KeyboardEx.FocusAsync(BlazorWebViewElement);
+            ActivateAiChat(false);
+        }
+
+        /// <summary>
+        /// Gets the root layout.
+        /// </summary>
+        /// <returns>Root layout designer.</returns>
+        private ListLayoutDesign? GetRootLayout()
+        {
+            var mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+            if (!mainControlManager.ListLayoutDesigners.TryGetValue(_name, out var layoutDesigner)) return null;
+            return layoutDesigner.ActiveLayout;
+        }
+
+        public ListLayoutDesign GetListLayoutDesign()
+        {
+            var mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+            return mainControlManager.GetActiveListLayout(_name) ?? new();
+        }
+
+        public List<FieldDesignBase> GetFieldDesigns()
+        {
+            _ = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+            return _viewModel.GetModuleAsync(_name)?.Fields ?? [];
+        }
+
+        /// <summary>
+        /// Updates the GridLayout and preview.
+        /// </summary>
+        public void Update()
+        {
+            var mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+
+            var undoData = new ModuleUndoManager.UndoContextData
+            {
+                Location = new DesignerLocation
+                {
+                    ModuleDesignTab = ModuleDesignTab.List,
+                    DesignDataLocation = new DesignerDesignDataLocation
+                    {
+                        Module = _name,
+                        Layout = mainControlManager.GetActiveListLayoutName(_name) ?? string.Empty,
+                        DesignDataType = DesignDataType.GridLayout
+                    }
+                },
+            };
+            DesignerApp.ActiveUndoManager?.Process(undoData);
+
+            mainControlManager.FullUpdate(_name);
+        }
+
+        private void ActivateAiChat(bool showAiOutputDoc)
+        {
+            if (CreateListLayoutChat == null)
+            {
+                return;
+            }
+            try
+            {
+                var mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+                mainControlManager.ActivateListLayoutAiChat(_name, () => CreateListLayoutChat(this));
+            }
+            catch
+            {
+                // Ignore it for now.
+            }
+        }
+    }
+}
