@@ -1,7 +1,7 @@
 using Codeer.LowCode.Blazor.Designer.Extensions;
 using Codeer.LowCode.Blazor.Designer.PropertyItems.Base;
 using Reactive.Bindings;
-using Reactive.Bindings.TinyLinq;
+using System.Reactive.Linq;
 using System;
 using System.Linq.Expressions;
 using System.Reflection;

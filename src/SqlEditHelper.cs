@@ -1,4 +1,3 @@
-using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using static Codeer.LowCode.Blazor.Designer.Properties.Resources;
 
 namespace Codeer.LowCode.Blazor.Designer

@@ -8,7 +8,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
     internal class BooleanPropertyItem : PropertyItemBase<bool>
     {
         public BooleanPropertyItem(AbstractPropertyControlViewModel parent, object sourceObject, IPropertyInfo propertyInfo) : base(parent, propertyInfo) =>
-            Value = PropertyBinder.Bind<bool>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
+            Value = PropertyBinder.Bind<bool, object>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
 
         public override ReactiveProperty<bool> Value { get; }
     }

@@ -20,7 +20,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
         public FieldPropertyItem(AbstractPropertyControlViewModel parent, object sourceObject, IPropertyInfo propertyInfo) : base(parent, propertyInfo)
         {
             _sourceObject = sourceObject;
-            Value = PropertyBinder.Bind<string>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
+            Value = PropertyBinder.Bind<string, object>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
         }
 
         public override ReactiveProperty<string> Value { get; }

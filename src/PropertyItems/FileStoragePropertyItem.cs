@@ -11,7 +11,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
     {
         public FileStoragePropertyItem(AbstractPropertyControlViewModel parent, object sourceObject, IPropertyInfo propertyInfo) : base(parent, propertyInfo)
         {
-            Value = PropertyBinder.Bind<string>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
+            Value = PropertyBinder.Bind<string, object>(this, sourceObject, propertyInfo).ToReactiveProperty().BindUndo(this, () => Effect);
         }
 
         public override ReactiveProperty<string> Value { get; }

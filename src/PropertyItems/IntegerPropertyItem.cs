@@ -1,8 +1,6 @@
 using Codeer.LowCode.Blazor.Designer.ViewModels.Base;
 using Codeer.LowCode.Blazor.Designer.PropertyItems.Base;
 using Codeer.LowCode.Blazor.Designer.Views.Tabs;
-using Codeer.LowCode.Blazor.Designer.PropertyItems.Base.PropertyEditorInfo;
-using Codeer.LowCode.Blazor.Designer.Attributes;
 
 namespace Codeer.LowCode.Blazor.Designer.PropertyItems
 {

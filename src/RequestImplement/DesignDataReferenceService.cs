@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.Json.Nodes;
 using Codeer.LowCode.Blazor.DesignLogic;
 using Codeer.LowCode.Blazor.DesignLogic.Location;
 using Codeer.LowCode.Blazor.Designer.ViewModels;

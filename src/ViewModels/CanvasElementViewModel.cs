@@ -19,7 +19,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             MainControlManager = moduleInstance.MainControlManager;
             ModuleWindowType = moduleInstance.ModuleWindowType;
 
-            PropertyItems.Value = PropertyMapper.GeneratePropertiesUnsafe(this, _canvasElement, DesignerScopeFlags.Layout);
+            PropertyItems.Value = PropertyMapper.GeneratePropertiesUnsafe(this, _canvasElement, DesignerScope.Layout);
         }
 
         public override DesignerViewModel Designer { get; }

@@ -25,7 +25,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             MainControlManager = moduleInstance.MainControlManager;
             ModuleWindowType = moduleInstance.ModuleWindowType;
 
-            PropertyItems.Value = PropertyMapper.GeneratePropertiesUnsafe(this, _canvasLayoutDesign, DesignerScopeFlags.Layout);
+            PropertyItems.Value = PropertyMapper.GeneratePropertiesUnsafe(this, _canvasLayoutDesign, DesignerScope.Layout);
             DeleteCommand.Subscribe(Delete);
         }
 

@@ -19,7 +19,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
         public ReactiveCommand AddConditionCommand { get; } = new ReactiveCommand();
 
         public MatchConditionsViewModel(Codeer.LowCode.Blazor.Designer.ViewModels.Base.AbstractPropertyControlViewModel parent, MultiMatchCondition condition, string moduleName)
-            : base(parent, typeof(PropertyItemBase).GetProperty(nameof(PropertyItemBase.Name)))
+            : base(parent, typeof(PropertyItemBase).GetProperty(nameof(PropertyItemBase.Name)).AsPropertyInfo())
         {
             _condition = condition;
             MatchType = PropertyBinder.Bind(this, condition, a => a.IsOrMatch).ToReactiveProperty(b => b ? "Or" : "And", s => s == "Or")

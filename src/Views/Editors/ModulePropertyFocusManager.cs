@@ -8,14 +8,6 @@ using AvalonDock.Layout;
 using Microsoft.Extensions.DependencyInjection;
 using Codeer.LowCode.Blazor.Designer.Extensions;
 using Codeer.LowCode.Blazor.Designer.Views.Tabs;
-using Codeer.LowCode.Blazor.MVDM;
-using Codeer.LowCode.Blazor.MVDM.DataOperator;
-using Codeer.LowCode.Blazor.MVDM.Fields;
-using Codeer.LowCode.Blazor.MVDM.FrameViewControl;
-using Codeer.LowCode.Blazor.MVDM.FrameViewControl.ListControl;
-using Codeer.LowCode.Blazor.MVDM.FrameViewControl.SearchControl;
-using Codeer.LowCode.Blazor.MVDM.FrameViewModel.DetailViewModelControl;
-using Codeer.LowCode.Blazor.MVDM.MvvmBase.AppComponent;
 
 namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 {

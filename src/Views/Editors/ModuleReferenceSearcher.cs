@@ -39,7 +39,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             if (string.Equals(app.CurrentUserModuleDesignName, moduleName, StringComparison.Ordinal))
                 yield return ReferenceResult.ForAppSettings(moduleName, "CurrentUserModuleDesignName");
 
-            if (string.Equals(app.CurrentUserModuleDesignName, moduleName, StringComparison.Ordinal))
+            if (string.Equals(app.AppAccessConditions?.ModuleName, moduleName, StringComparison.Ordinal))
                 yield return ReferenceResult.ForAppSettings(moduleName, "AppAccessConditions");
         }
 

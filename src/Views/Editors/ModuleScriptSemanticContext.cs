@@ -2,13 +2,6 @@ using System.Collections.Generic;
 
 namespace Codeer.LowCode.Blazor.Designer.Views.Editors;
 
-internal enum ScriptSymbolKind
-{
-    Screen,
-    Method,
-    Dataset
-}
-
 internal class ScriptReferenceInfo
 {
     public string CurrentModuleName { get; init; } = string.Empty;

@@ -93,19 +93,19 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         private void FocusMember(DesignerLocation location)
         {
-            if (location.ModuleDesignTab == ModuleDesignerTab.Design)
+            if (location.ModuleDesignTab == ModuleDesignTab.OverallSettings)
             {
                 switch (location.DesignDataLocation.LayoutLocation.LayoutType)
                 {
-                    case LayoutType.Table:
+                    case LayoutType.Field:
                         var tabelDesignDataLocation = (FieldDesignDataLocation)location.DesignDataLocation;
                         if (ModulePropertyFocusManager.Instance.FocusPropertyMember(tabelDesignDataLocation.Member)) return;
                         break;
-                    case LayoutType.Text:
+                    case LayoutType.Root:
                         var overallDesignDataLocation = (FieldDesignDataLocation)location.DesignDataLocation;
                         ModulePropertyFocusManager.Instance.FocusOverallSettings(overallDesignDataLocation.Module, location.DesignDataLocation.ModuleProperty);
                         return;
-                    case LayoutType.Empty:
+                    case LayoutType.ConditionPage:
                         var emptyDesignDataLocation = (FieldDesignDataLocation)location.DesignDataLocation;
                         if (ModulePropertyFocusManager.Instance.FocusPropertyMember(emptyDesignDataLocation.Member)) return;
                         break;

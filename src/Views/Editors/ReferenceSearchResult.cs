@@ -1,16 +1,5 @@
-using Codeer.LowCode.Blazor.MVDM;
-using Codeer.LowCode.Blazor.MVDM.Fields;
-
 namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 {
-    internal enum ReferenceSourceType
-    {
-        ModuleField,
-        PageFrame,
-        AppSettings,
-        Script,
-    }
-
     /// <summary>
     /// Result item of the reference search.
     /// </summary>
@@ -47,7 +36,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         {
             TargetName = targetName,
             SourceType = ReferenceSourceType.AppSettings,
-            DisplayKind = "AppSetings",
+            DisplayKind = "AppSettings",
             DisplayLocation = "AppSettings",
             DisplayDetail = $"AppSettings.{memberPath}",
         };

@@ -1,4 +1,3 @@
-using Codeer.LowCode.Blazor.Designer.Views.Designers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

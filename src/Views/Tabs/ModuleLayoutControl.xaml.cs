@@ -14,7 +14,6 @@ using Microsoft.AspNetCore.Components.WebView.Wpf;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using Microsoft.Xaml.Behaviors.Layout;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

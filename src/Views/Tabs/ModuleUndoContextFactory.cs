@@ -31,7 +31,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
         /// </summary>
         /// <param name="that">入力欄オブジェクト</param>
         /// <returns>入力欄を表すContextオブジェクト</returns>
-        internal static ModuleUndoManager.UndoContextData CreateContext(PropertyItemBase that)
+        internal static ModuleUndoManager.UndoContextData CreateContext(this PropertyItemBase that)
         {
             var root = GetRoot(that);
 

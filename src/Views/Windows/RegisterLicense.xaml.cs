@@ -30,7 +30,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             }
             catch (Exception ex)
             {
-                MessageWindow.Show(Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
+                MessageWindow.Show(Properties.Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
             }
         }
 
@@ -46,7 +46,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             }
             catch (Exception ex)
             {
-                MessageWindow.Show(Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
+                MessageWindow.Show(Properties.Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
             }
         }
 
@@ -62,7 +62,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             }
             catch (Exception ex)
             {
-                MessageWindow.Show(Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
+                MessageWindow.Show(Properties.Resources.LicenseManager_Register_Failed_to_activate_your_license + Environment.NewLine + ex.Message);
             }
         }
 

@@ -44,7 +44,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             }
             catch
             {
-                MessageWindow.Show(Resources.LicenseManager_Deactivate_Failed_to_deactivate_your_license);
+                MessageWindow.Show(Properties.Resources.LicenseManager_Deactivate_Failed_to_deactivate_your_license);
             }
         }
 
@@ -65,7 +65,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             }
             catch
             {
-                MessageWindow.Show(Resources.LicenseManager_Deactivate_Failed_to_deactivate_your_license);
+                MessageWindow.Show(Properties.Resources.LicenseManager_Deactivate_Failed_to_deactivate_your_license);
             }
         }
 

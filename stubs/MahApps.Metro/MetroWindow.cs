@@ -1,0 +1,11 @@
+// Stand-in for MahApps.Metro's MetroWindow: only the members the designer calls (a plain Window).
+using System.Windows;
+using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("http://metro.mahapps.com/winfx/xaml/controls", "MahApps.Metro.Controls")]
+
+namespace MahApps.Metro.Controls;
+
+public class MetroWindow : Window
+{
+}
