@@ -1,0 +1,8 @@
+// Replaces part of the runtime library Codeer.LowCode.Blazor: a file kept in a file storage.
+namespace Codeer.LowCode.Blazor.DataIO;
+
+public class FileInfo
+{
+    public string Id { get; set; } = string.Empty;
+    public string FileName { get; set; } = string.Empty;
+}
