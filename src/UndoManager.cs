@@ -1,4 +1,3 @@
-using Codeer.LowCode.Blazor.Designer.ViewModels.Editors;
 using Codeer.LowCode.Blazor.Designer.Views.Editors;
 using AvalonDock.Layout;
 using System.Linq;

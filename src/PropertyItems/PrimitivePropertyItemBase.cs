@@ -120,7 +120,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems {
             using (DesignerApp.ActiveUndoManager?.Pause()) {
                 _sourceObject = sourceObject;
                 Value = PropertyBinder.Bind<List<ViewModel>, List<string>, object>(this, sourceObject, propertyInfo).
-                    ToReactiveProperty(a => [.. a.Select((e, i) => new ViewModel(this, e, i))], a => [.. a.Select(v => v.Value.Value)]).BindUndo(this, () => Effect);
+                    ToReactiveProperty<List<ViewModel>>(a => [.. a.Select((e, i) => new ViewModel(this, e, i))], a => [.. a.Select(v => v.Value.Value)]).BindUndo(this, () => Effect);
                 AddCommand.Subscribe(AddItem);
             }
         }

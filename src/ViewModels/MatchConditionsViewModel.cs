@@ -4,7 +4,6 @@ using Codeer.LowCode.Blazor.Designer.PropertyItems.Base;
 using Codeer.LowCode.Blazor.Designer.Views.Tabs;
 using Codeer.LowCode.Blazor.Repository.Design;
 using Codeer.LowCode.Blazor.Repository.Match;
-using Codeer.LowCode.Blazor.Undo;
 using Reactive.Bindings;
 using System.Collections.ObjectModel;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using Codeer.LowCode.Blazor.Designer.Views.Panes;
 
 namespace Codeer.LowCode.Blazor.Designer.ViewModels;

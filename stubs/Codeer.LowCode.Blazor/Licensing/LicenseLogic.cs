@@ -16,6 +16,9 @@ public static class LicenseLogic
     public static LicenseInfo CheckActivateResultString(string uniqueId, string activateResult)
         => throw new InvalidOperationException("The activation data could not be verified.");
 
+    // The signature of an installed licence cannot be verified here either: no licence is valid.
+    public static bool IsValidLicense(string uniqueId, LicenseInfo installedLicense) => false;
+
     static string Encode(object request)
         => Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(request)));
 }

@@ -9,6 +9,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Controls.MatchItemViews
         public BooleanSearchControl()
         {
             InitializeComponent();
+            this.UseViewModel(data => new BooleanSearchControlViewModel(data));
         }
     }
 

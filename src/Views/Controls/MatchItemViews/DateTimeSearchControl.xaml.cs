@@ -18,6 +18,7 @@ internal partial class DateTimeSearchControl : UserControl
 	public DateTimeSearchControl()
 	{
 		InitializeComponent();
+		this.UseViewModel(data => new DateTimeSearchControlViewModel(data));
 	}
 }
 

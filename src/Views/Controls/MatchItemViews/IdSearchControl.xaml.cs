@@ -17,6 +17,7 @@ internal partial class IdSearchControl : UserControl
 	public IdSearchControl()
 	{
 		InitializeComponent();
+		this.UseViewModel(data => new IdSearchControlViewModel(data));
 	}
 }
 

@@ -17,6 +17,7 @@ internal partial class NumberSearchControl : UserControl
 	public NumberSearchControl()
 	{
 		InitializeComponent();
+		this.UseViewModel(data => new NumberSearchControlViewModel(data));
 	}
 }
 
