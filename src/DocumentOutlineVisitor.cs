@@ -150,7 +150,7 @@ namespace Codeer.LowCode.Blazor.Designer
                 list.Add(newTarget);
             }
             var canvases = outlinesCommonParent.ElementAtOrDefault(1);
-            if (canvases?.All(e => e is CanvasElement) == true)
+            if (canvases?.Count > 0 && canvases.All(e => e is CanvasElement))
             {
                 var newCanvases = outlinesCommonParent.ElementAtOrDefault(1)?.OfType<CanvasElement>().ToList();
                 if (newCanvases?.Count > 0)

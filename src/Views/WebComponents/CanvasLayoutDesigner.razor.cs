@@ -59,8 +59,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
                 builder.OpenElement(5, "div");
                 builder.AddAttribute(6, "style", Invariant($"position:absolute;left:{element.Left ?? 0}px;top:{element.Top ?? 0}px;")
                     + (element.Width.HasValue ? Invariant($"width:{element.Width}px;") : "")
-                    + (element.Height.HasValue ? Invariant($"height:{element.Height}px;") : "") + Outline(element));
-                builder.AddAttribute(7, "onclick", EventCallback.Factory.Create(this, () => Select(element)));
+                    + (element.Height.HasValue ? Invariant($"height:{element.Height}px;") : "") + Outline(element, element.Layout, (element.Layout as FieldLayoutDesign) is { } fl ? Data?.GetField(fl.FieldName)?.Design : null));
+                builder.AddAttribute(7, "onclick", EventCallback.Factory.Create(this, () => SelectElement(element)));
                 builder.AddEventStopPropagationAttribute(8, "onclick", true);
                 builder.OpenRegion(9);
                 BuildLayout(builder, element.Layout);
@@ -77,7 +77,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             builder.OpenRegion(sequence);
             builder.OpenComponent<Resizer>(0);
             builder.AddComponentParameter(1, "IsVertical", isWidth);
-            builder.AddComponentParameter(2, "OnStart", EventCallback.Factory.Create(this, () => MainControlManager.Property?.SetDocumentItem(CurrentModuleDesign?.Name, element, ViewType)));
+            builder.AddComponentParameter(2, "OnStart", EventCallback.Factory.Create(this, () => SelectElement(element)));
             builder.AddComponentParameter(3, "OnMovement", EventCallback.Factory.Create<Resizer.MovementArgs>(this, args => Resize(element, isWidth, args)));
             builder.AddComponentParameter(4, "OnComplete", EventCallback.Factory.Create(this, () => ProcessUndo(element, isWidth ? nameof(CanvasElement.Width) : nameof(CanvasElement.Height))));
             builder.CloseComponent();
@@ -123,7 +123,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             }
         }
 
-        string Outline(object item) => MainControlManager.Property?.IsSelected(item) == true ? "outline:2px solid #0d6efd;outline-offset:-2px;" : "";
+        string Outline(params object?[] items) => MainControlManager.Property?.IsSelected(items!) == true ? "outline:2px solid #0d6efd;outline-offset:-2px;" : "";
 
         /// <summary>
         /// プロパティに出す (Ctrlで複数選択)
@@ -136,6 +136,24 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             if (!Keyboard.Modifiers.HasFlag(ModifierKeys.Control)) property.SetDocumentItem(module, item, ViewType);
             else if (property.IsSelected(item)) property.RemoveDocumentItem(module, item, ViewType);
             else property.AppendDocumentItem(module, item, ViewType);
+        }
+
+        /// <summary>
+        /// 要素を選ぶ (フィールドはグリッドと同じくフィールドとして選ぶ)
+        /// </summary>
+        void SelectElement(CanvasElement element)
+        {
+            if (element.Layout is not FieldLayoutDesign fieldLayout)
+            {
+                Select(element.Layout ?? Design);
+                return;
+            }
+            var property = MainControlManager.Property;
+            if (property == null) return;
+            var module = CurrentModuleDesign?.Name;
+            if (!Keyboard.Modifiers.HasFlag(ModifierKeys.Control)) property.SetFieldProperty(module, fieldLayout.FieldName, ViewType);
+            else if (property.GetSelectedNames().Contains(fieldLayout.FieldName)) property.RemoveFieldProperty(module, fieldLayout.FieldName, ViewType);
+            else property.AppendFieldProperty(module, fieldLayout.FieldName, ViewType);
         }
 
         void Resize(CanvasElement element, bool isWidth, Resizer.MovementArgs args)

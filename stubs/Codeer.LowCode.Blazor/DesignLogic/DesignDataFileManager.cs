@@ -19,7 +19,7 @@ public static class DesignDataFileManager
     {
         var root = Path.GetDirectoryName(Path.GetFullPath(projectFilePath))!;
         var data = new DesignData();
-        var settings = File.Exists(projectFilePath) ? File.ReadAllText(projectFilePath) : string.Empty;
+        var settings = File.ReadAllText(projectFilePath);
         if (!string.IsNullOrWhiteSpace(settings)) data.AppSettings = JsonConverterEx.DeserializeObject<AppSettingsDesign>(settings);
 
         var modules = Path.Combine(root, ModulesFolderName);
