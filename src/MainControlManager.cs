@@ -51,11 +51,7 @@ namespace Codeer.LowCode.Blazor.Designer
 
         public SolutionTreeControl SolutionTree { get; private set; } = null!;
 
-        public OutputControl Output { get; private set; } = null!;
-
         public ReferenceSearchControl References { get; private set; } = null!;
-
-        public SqlResultControl SqlResult { get; private set; } = null!;
 
         public LayoutDocumentPane? DocumentPane { get; private set; }
 
@@ -85,16 +81,10 @@ namespace Codeer.LowCode.Blazor.Designer
         public IUndoManagerInstance? ActiveUndoManager => GetUndoManager(ActiveDocument?.Content);
 
         /// <summary>
-        /// 最後にアクティブになったAIチャット
-        /// </summary>
-        public IAIChat? ActiveAiChat { get; private set; }
-
-
-        /// <summary>
         /// メインウィンドウのペインを受け取る
         /// </summary>
         public void Initialize(DockingManager dockingManager, LayoutDocumentPane documentPane, LayoutAnchorable propertyDoc, PropertyControl property,
-            FieldDesignersTool toolBox, SolutionTreeControl solutionTree, OutputControl output, ReferenceSearchControl references, SqlResultControl sqlResult)
+            FieldDesignersTool toolBox, SolutionTreeControl solutionTree, ReferenceSearchControl references)
         {
             _dockingManager = dockingManager;
             DocumentPane = documentPane;
@@ -102,9 +92,7 @@ namespace Codeer.LowCode.Blazor.Designer
             Property = property;
             ToolBox = toolBox;
             SolutionTree = solutionTree;
-            Output = output;
             References = references;
-            SqlResult = sqlResult;
             dockingManager.ActiveContentChanged += (_, _) => OnActiveContentChanged();
             dockingManager.DocumentClosed += (_, e) => OnDocumentClosed(e.Document);
         }
@@ -310,16 +298,23 @@ namespace Codeer.LowCode.Blazor.Designer
 
             if (string.IsNullOrEmpty(field.Name) || design.Fields.Any(f => f.Name == field.Name))
             {
-                var baseName = string.IsNullOrEmpty(field.Name) ? FieldDesignManager.GetDisplayName(field.GetType()) : field.Name.TrimEnd("0123456789".ToCharArray());
-                var index = 1;
-                while (design.Fields.Any(f => f.Name == baseName + index)) index++;
-                field.Name = baseName + index;
+                field.Name = GetNewFieldName(design, string.IsNullOrEmpty(field.Name) ? FieldDesignManager.GetDisplayName(field.GetType()) : field.Name.TrimEnd("0123456789".ToCharArray()));
                 if (data.FieldLayout != null) data.FieldLayout.FieldName = field.Name;
                 if (data.ListElement != null) data.ListElement.FieldName = field.Name;
                 if (data.CanvasElement?.Layout is FieldLayoutDesign canvasField) canvasField.FieldName = field.Name;
             }
             design.Fields.Add(field);
             return data;
+        }
+
+        /// <summary>
+        /// モジュールに無いフィールド名(名前の後に1からの番号)
+        /// </summary>
+        public static string GetNewFieldName(ModuleDesign design, string baseName)
+        {
+            var index = 1;
+            while (design.Fields.Any(f => f.Name == baseName + index)) index++;
+            return baseName + index;
         }
 
         public void ActivatePageFrameAiChat(string name, Func<IAIChat> factory) => ActivateAiChat((ModuleWindowType.PageFrame, name), factory);
@@ -331,12 +326,11 @@ namespace Codeer.LowCode.Blazor.Designer
         public void ActivateSearchLayoutAiChat(string name, Func<IAIChat> factory) => ActivateAiChat((ModuleWindowType.SearchLayout, name), factory);
 
         /// <summary>
-        /// エディタのAIチャットをアクティブにする(初めてなら作る)
+        /// エディタのAIチャットを初めてなら作る
         /// </summary>
         private void ActivateAiChat((ModuleWindowType, string) key, Func<IAIChat> factory)
         {
-            if (!_aiChats.TryGetValue(key, out var chat)) _aiChats[key] = chat = factory();
-            ActiveAiChat = chat;
+            if (!_aiChats.ContainsKey(key)) _aiChats[key] = factory();
         }
 
         private void ActivateDocument(LayoutDocument document)

@@ -13,7 +13,7 @@ public class DesignerViewModel
     /// <summary>
     /// リソースを置くフォルダ(プロジェクトのフォルダ直下)
     /// </summary>
-    public const string ResourcesFolderName = "Resources";
+    private const string ResourcesFolderName = "Resources";
 
     /// <summary>
     /// 最後に読み書きした時のデザインデータ(変更の判定用)

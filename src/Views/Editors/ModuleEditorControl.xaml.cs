@@ -49,7 +49,6 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             _mainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
             _viewModel = DesignerApp.ServiceProvider.GetRequiredService<DesignerViewModel>();
             _undoManager = new ModuleUndoManager(moduleName);
-            _undoManager.OnExecute += (_, _) => Update();
             InitializeComponent();
 
             _detailTab.Content = new ModuleLayoutControl(_viewModel, moduleName, document);
@@ -161,15 +160,11 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
             var type = _fieldTypes[_fieldKinds.SelectedIndex];
             var field = (FieldDesignBase)Activator.CreateInstance(type)!;
-            var baseName = type.Name.EndsWith("FieldDesign") ? type.Name[..^"FieldDesign".Length] : type.Name;
-            var index = 1;
-            while (design.Fields.Any(f => f.Name == baseName + index)) index++;
-            field.Name = baseName + index;
+            field.Name = MainControlManager.GetNewFieldName(design, FieldDesignManager.GetDisplayName(type));
             field.ApplyDefaultValues(DesignerScope.All);
             design.Fields.Add(field);
 
             ProcessUndo(nameof(ModuleDesign.Fields));
-            Update();
             SelectField(field.Name);
         }
 
@@ -179,7 +174,6 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             if (design == null || _fields.SelectedItem is not FieldItem item) return;
             design.Fields.RemoveAll(f => f.Name == item.Name);
             ProcessUndo(nameof(ModuleDesign.Fields));
-            Update();
         }
 
         /// <summary>

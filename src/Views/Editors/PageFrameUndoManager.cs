@@ -32,17 +32,14 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             {
                 info.SetValue(current, info.GetValue(prev));
             }
-            MainControlManager.UpdateDocumentState();
-            MainControlManager.Property?.Update();
+            // 戻したページは別のオブジェクトなので、プロパティの選択を外す
+            MainControlManager.Property?.Reset();
             OnExecute?.Invoke(this, EventArgs.Empty);
         }
 
-        protected override void OnProcess()
-        {
-            base.OnProcess();
-            MainControlManager.UpdateDocumentState();
-            // プロパティでの変更もデザイナーに映す
-            MainControlManager.UpdatePageFrame(_frameName);
-        }
+        /// <summary>
+        /// プロパティでの変更もデザイナーに映す
+        /// </summary>
+        protected override void OnProcess() => MainControlManager.UpdatePageFrame(_frameName);
     }
 }

@@ -93,7 +93,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
             if (reference.Kind == ScriptSymbolKind.ModuleType)
             {
-                if (manager.Vm?.DesignData.Modules.Find(reference.TargetModuleName) != null)
+                if (manager.Vm.DesignData.Modules.Find(reference.TargetModuleName) != null)
                 {
                     manager.OpenDocument(SolutionTreeItemType.Module, reference.TargetModuleName, true);
                 }
@@ -101,7 +101,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             }
 
             var target = string.IsNullOrEmpty(reference.TargetModuleName) ? ModuleName : reference.TargetModuleName;
-            var script = target == ModuleName ? _editor.Text : manager.Vm?.DesignData.Scripts.GetValueOrDefault(target);
+            var script = target == ModuleName ? _editor.Text : manager.Vm.DesignData.Scripts.GetValueOrDefault(target);
             if (string.IsNullOrEmpty(script)) return;
 
             var location = ScriptDefinitionNavigator.FindDefinitionInScript(target, script, reference);
@@ -154,12 +154,6 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             Designer.DesignData.Scripts[_moduleName] = Peek();
             MainControlManager.UpdateDocumentState();
             OnExecute?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void OnProcess()
-        {
-            base.OnProcess();
-            MainControlManager.UpdateDocumentState();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             var selected = all.FirstOrDefault(e => e.IsSelected)?.Key;
 
             var vm = MainControlManager.Vm;
-            _items = vm?.DesignData == null || string.IsNullOrEmpty(vm.CurrentFileDirectory) ? [] : Build(vm.DesignData, vm.CurrentFileDirectory);
+            _items = string.IsNullOrEmpty(vm.CurrentFileDirectory) ? [] : Build(vm.DesignData, vm.CurrentFileDirectory);
             foreach (var item in Descendants(_items))
             {
                 item.IsExpanded = _expanded.TryGetValue(item.Key, out var expanded)
@@ -191,16 +191,15 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
 
         private void FindReferences_Click(object sender, RoutedEventArgs e)
         {
-            var data = MainControlManager.Vm?.DesignData;
-            if (SelectedItem is not { TreeViewItemType: SolutionTreeItemType.Module } item || data == null) return;
-            var results = new ModuleReferenceSearcher(data).FindModuleReferences(item.Name);
-            MainControlManager.References?.SetResults("Module", item.Name, results);
+            if (SelectedItem is not { TreeViewItemType: SolutionTreeItemType.Module } item) return;
+            var results = new ModuleReferenceSearcher(MainControlManager.Vm.DesignData).FindModuleReferences(item.Name);
+            MainControlManager.References.SetResults("Module", item.Name, results);
         }
 
         private void NewModule_Click(object sender, RoutedEventArgs e)
         {
-            var data = MainControlManager.Vm?.DesignData;
-            if (SelectedItem is not { } item || data == null) return;
+            var data = MainControlManager.Vm.DesignData;
+            if (SelectedItem is not { } item) return;
             var name = AskName("New Module", data.Modules.Raw().Select(m => m.Name));
             if (name == null) return;
 
@@ -212,14 +211,12 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
 
         private void NewFolder_Click(object sender, RoutedEventArgs e)
         {
-            var data = MainControlManager.Vm?.DesignData;
-            if (SelectedItem is not { } item || data == null) return;
-            var parent = ToFolder(item);
-            var siblings = data.Folders.Concat(data.ModuleFolders.Values).Where(f => ModuleTreeHelper.Combine(parent, Path.GetFileName(f)) == f);
-            var name = AskName("New Folder", siblings.Select(f => Path.GetFileName(f)));
+            var data = MainControlManager.Vm.DesignData;
+            if (SelectedItem is not { } item) return;
+            var name = AskName("New Folder", item.Children.Where(c => c.TreeViewItemType == SolutionTreeItemType.Folder).Select(c => c.Name));
             if (name == null) return;
 
-            var folder = ModuleTreeHelper.Combine(parent, name);
+            var folder = ModuleTreeHelper.Combine(ToFolder(item), name);
             if (!data.Folders.Contains(folder)) data.Folders.Add(folder);
             Directory.CreateDirectory(ModuleTreeHelper.ToFullPath(item.ModuleRootPath, folder));
             item.IsExpanded = true;
@@ -228,8 +225,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
 
         private void NewPageFrame_Click(object sender, RoutedEventArgs e)
         {
-            var data = MainControlManager.Vm?.DesignData;
-            if (data == null) return;
+            var data = MainControlManager.Vm.DesignData;
             var name = AskName("New Page Frame", data.PageFrames.Raw().Select(f => f.Name));
             if (name == null) return;
 

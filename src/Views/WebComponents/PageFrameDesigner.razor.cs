@@ -28,7 +28,7 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         private ModulePageDesign? _selected;
 
-        private PageFrameDesign? Design => MainControlManager.Vm?.DesignData.PageFrames.Find(LayoutDesignName);
+        private PageFrameDesign? Design => MainControlManager.Vm.DesignData.PageFrames.Find(LayoutDesignName);
 
         protected override void OnInitialized()
         {
@@ -107,12 +107,13 @@ namespace Codeer.LowCode.Blazor.Designer.Components
         }
 
         /// <summary>
-        /// ページを選択してプロパティに出す
+        /// ページを選択してプロパティに出す(nullなら外す)
         /// </summary>
         private void Select(ModulePageDesign? page)
         {
             _selected = page;
             if (page != null) MainControlManager.Property?.SetPageFrameItem(page);
+            else MainControlManager.Property?.Reset();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
         {
             InitializeComponent();
             _manager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
-            _manager.Initialize(_dockingManager, _documentPane, _propertyDoc, _property, _toolBox, _solutionTree, _output, _references, _sqlResult);
+            _manager.Initialize(_dockingManager, _documentPane, _propertyDoc, _property, _toolBox, _solutionTree, _references);
             RestoreLayout();
             UpdateTitle();
         }
