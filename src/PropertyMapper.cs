@@ -73,7 +73,7 @@ namespace Codeer.LowCode.Blazor.Designer
             }
             if (type == typeof(ThicknessDesign))
             {
-                var value = target is MultiFieldItem m ? ToMulti(parent, m.ActualItems.Select(info.GetValue)) : info.GetValue(target);
+                var value = target is MultiFieldItem m ? ToMulti(parent, m.ActualItems.Select(e => e.GetType().GetProperty(name)!.GetValue(e))) : info.GetValue(target);
                 return value == null ? null : new NestedPropertyItem(info, GeneratePropertiesUnsafe(parent, value, scope));
             }
             // 条件は対象のオブジェクトをその場で書き換えるので、複数選択では扱わない

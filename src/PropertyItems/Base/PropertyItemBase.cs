@@ -52,17 +52,10 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems.Base
     /// </summary>
     /// <typeparam name="T">表示の値の型</typeparam>
     /// <typeparam name="U">対象の値の型</typeparam>
-    internal abstract class PropertyItemBase<T, U> : PropertyItemBase
+    internal abstract class PropertyItemBase<T, U> : PropertyItemBase<T>
     {
         protected PropertyItemBase(AbstractPropertyControlViewModel parent, IPropertyInfo propertyInfo) : base(parent, propertyInfo)
         {
         }
-
-        public abstract ReactiveProperty<T> Value { get; }
-
-        /// <summary>
-        /// 値の変更時に行う追加の処理
-        /// </summary>
-        public Action<T> Effect { get; set; } = _ => { };
     }
 }

@@ -5,7 +5,6 @@ using Codeer.LowCode.Blazor.Designer.ViewModels;
 using Codeer.LowCode.Blazor.Designer.ViewModels.Base;
 using Codeer.LowCode.Blazor.Repository.Design;
 using Microsoft.Extensions.DependencyInjection;
-using Reactive.Bindings;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -419,7 +418,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             return [];
         }
 
-        private ILabeledCommand Command(string label, Action action) => Command(label, new ReactiveCommand().WithSubscribe(action));
+        private ILabeledCommand Command(string label, Action action) => Command(label, CommandHelper.Create(_ => action()));
 
         private ILabeledCommand Command(string label, ICommand command) => new LabeledCommand(label, command, UpdateViewModel);
 

@@ -20,14 +20,10 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         public bool Dragging { get; private set; }
 
         /// <summary>
-        /// ドラッグ元の行
+        /// ドラッグ元の行とセル番号
         /// </summary>
-        public GridRow? SourceRow { get; private set; }
-
-        /// <summary>
-        /// ドラッグ元のセル番号
-        /// </summary>
-        public int SourceFieldIndex { get; private set; } = -1;
+        GridRow? _sourceRow;
+        int _sourceFieldIndex = -1;
 
         /// <summary>
         /// ドロップ先の行
@@ -43,8 +39,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         {
             End();
             Dragging = true;
-            SourceRow = row;
-            SourceFieldIndex = fieldIndex;
+            _sourceRow = row;
+            _sourceFieldIndex = fieldIndex;
         }
 
         public void Over(GridRow row, int fieldIndex)
@@ -57,8 +53,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         public void End()
         {
             Dragging = false;
-            SourceRow = TargetRow = null;
-            SourceFieldIndex = TargetFieldIndex = -1;
+            _sourceRow = TargetRow = null;
+            _sourceFieldIndex = TargetFieldIndex = -1;
         }
 
         /// <summary>
@@ -68,7 +64,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         /// <returns>モデルを変更したか</returns>
         public bool Drop(ModuleDesign module, GridLayoutDesign root)
         {
-            var (src, srcIndex, dst, dstIndex) = (SourceRow, SourceFieldIndex, TargetRow, TargetFieldIndex);
+            var (src, srcIndex, dst, dstIndex) = (_sourceRow, _sourceFieldIndex, TargetRow, TargetFieldIndex);
             End();
             if (src == null || dst == null || (src == dst && srcIndex == dstIndex)) return false;
             if (srcIndex < 0 || src.Columns.Count <= srcIndex || dstIndex < 0 || dst.Columns.Count <= dstIndex) return false;

@@ -58,7 +58,10 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         private protected abstract IEnumerable<string> GetLayoutNames(ModuleDesign module);
 
-        private protected abstract void Register(bool add);
+        /// <summary>
+        /// 自分を登録するMainControlManagerの一覧 (モジュール名ごと)
+        /// </summary>
+        private protected abstract System.Collections.IDictionary Designers { get; }
 
         public abstract void SetActiveLayout(string layoutName);
 
@@ -67,16 +70,11 @@ namespace Codeer.LowCode.Blazor.Designer.Components
         /// </summary>
         public void Refresh() => InvokeAsync(StateHasChanged);
 
-        protected override void OnInitialized() => Register(true);
+        protected override void OnInitialized() => Designers[ModuleName] = this;
 
-        public void Dispose() => Register(false);
-
-        /// <summary>
-        /// 登録先から自分を外す
-        /// </summary>
-        private protected void Unregister<T>(Dictionary<string, T> designers) where T : class
+        public void Dispose()
         {
-            if (designers.TryGetValue(ModuleName, out var designer) && designer == (object)this) designers.Remove(ModuleName);
+            if (Designers[ModuleName] == this) Designers.Remove(ModuleName);
         }
 
         protected override void OnAfterRender(bool firstRender)

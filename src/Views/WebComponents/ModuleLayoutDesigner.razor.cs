@@ -24,10 +24,6 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         private protected override IEnumerable<string> GetLayoutNames(ModuleDesign module) => module.DetailLayouts.Keys;
 
-        private protected override void Register(bool add)
-        {
-            if (add) MainControlManager.ModuleLayoutDesigners[ModuleName] = this;
-            else Unregister(MainControlManager.ModuleLayoutDesigners);
-        }
+        private protected override System.Collections.IDictionary Designers => MainControlManager.ModuleLayoutDesigners;
     }
 }

@@ -24,10 +24,6 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         private protected override IEnumerable<string> GetLayoutNames(ModuleDesign module) => module.SearchLayouts.Keys;
 
-        private protected override void Register(bool add)
-        {
-            if (add) MainControlManager.SearchLayoutDesigners[ModuleName] = this;
-            else Unregister(MainControlManager.SearchLayoutDesigners);
-        }
+        private protected override System.Collections.IDictionary Designers => MainControlManager.SearchLayoutDesigners;
     }
 }
