@@ -7,18 +7,12 @@ public class TextDocument
 
     internal TextDocument(TextEditor editor) => _editor = editor;
 
-    public string Text
-    {
-        get => _editor.Text;
-        set => _editor.Text = value;
-    }
-
     /// <summary>
     /// 行と列(1始まり)から先頭からの文字数を求める (範囲外は行末・文末に寄せる)
     /// </summary>
     public int GetOffset(int line, int column)
     {
-        var text = Text;
+        var text = _editor.Text;
         var offset = 0;
         for (var i = 1; i < line; i++)
         {

@@ -1,6 +1,5 @@
 // Stand-in for AvalonDock's DockingManager: only the members the designer calls. It shows its LayoutRoot on plain
 // WPF containers: a LayoutPanel as a Grid with splitters, each pane as a TabControl (documents with a close button).
-using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -30,22 +29,7 @@ public class DockingManager : Control
         }
     }
 
-    /// <summary>
-    /// アクティブなLayoutContentのContent
-    /// </summary>
-    public object? ActiveContent
-    {
-        get => _layout?.ActiveContent?.Content;
-        set
-        {
-            if (_layout == null) return;
-            _layout.ActiveContent = value == null ? null : FindContent(_layout, value);
-        }
-    }
-
     public event EventHandler? ActiveContentChanged;
-
-    public event EventHandler<DocumentClosingEventArgs>? DocumentClosing;
 
     public event EventHandler<DocumentClosedEventArgs>? DocumentClosed;
 
@@ -78,32 +62,14 @@ public class DockingManager : Control
 
     internal void OnActiveContentChanged() => ActiveContentChanged?.Invoke(this, EventArgs.Empty);
 
-    internal bool OnDocumentClosing(LayoutDocument document)
-    {
-        var args = new DocumentClosingEventArgs(document);
-        DocumentClosing?.Invoke(this, args);
-        return !args.Cancel;
-    }
-
     internal void OnDocumentClosed(LayoutDocument document) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(document));
 
     FrameworkElement CreateView(LayoutElement element) => element switch
     {
         LayoutPanel panel => new LayoutPanelControl(this, panel),
-        LayoutDocumentPane pane => new LayoutPaneControl(pane.Children, pane.Children),
-        LayoutAnchorablePane pane => new LayoutPaneControl(pane.Children, pane.Children),
+        LayoutDocumentPane or LayoutAnchorablePane => new LayoutPaneControl(element.ChildElements),
         _ => throw new NotSupportedException($"{element.GetType().Name} can only be placed in a pane."),
     };
-
-    static LayoutContent? FindContent(LayoutElement element, object content)
-        => element is LayoutContent c && Equals(c.Content, content)
-            ? c
-            : element.ChildElements.Select(e => FindContent(e, content)).FirstOrDefault(c => c != null);
-}
-
-public class DocumentClosingEventArgs(LayoutDocument document) : CancelEventArgs
-{
-    public LayoutDocument Document { get; } = document;
 }
 
 public class DocumentClosedEventArgs(LayoutDocument document) : EventArgs

@@ -6,7 +6,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs;
 
 public enum CommonFileDialogResult
 {
-    None,
     Ok,
     Cancel,
 }

@@ -10,12 +10,6 @@ namespace Microsoft.AspNetCore.Components.WebView.Wpf;
 
 public class BlazorWebView : Control
 {
-    public static readonly DependencyProperty HostPageProperty =
-        DependencyProperty.Register(nameof(HostPage), typeof(string), typeof(BlazorWebView));
-
-    public static readonly DependencyProperty ServicesProperty =
-        DependencyProperty.Register(nameof(Services), typeof(IServiceProvider), typeof(BlazorWebView));
-
     public BlazorWebView()
     {
         AddVisualChild(WebView);
@@ -32,17 +26,9 @@ public class BlazorWebView : Control
         };
     }
 
-    public string? HostPage
-    {
-        get => (string?)GetValue(HostPageProperty);
-        set => SetValue(HostPageProperty, value);
-    }
+    public string? HostPage { get; set; }
 
-    public IServiceProvider? Services
-    {
-        get => (IServiceProvider?)GetValue(ServicesProperty);
-        set => SetValue(ServicesProperty, value);
-    }
+    public IServiceProvider? Services { get; set; }
 
     public ObservableCollection<RootComponent> RootComponents { get; } = [];
 

@@ -4,7 +4,6 @@ namespace ICSharpCode.AvalonEdit.Highlighting;
 
 public interface IHighlightingDefinition
 {
-    string Name { get; }
 }
 
 public class HighlightingManager

@@ -3,6 +3,4 @@ namespace Codeer.LowCode.Blazor.DataIO;
 
 public class FileInfo
 {
-    public string Id { get; set; } = string.Empty;
-    public string FileName { get; set; } = string.Empty;
 }

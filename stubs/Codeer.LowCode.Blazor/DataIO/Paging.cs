@@ -3,7 +3,4 @@ namespace Codeer.LowCode.Blazor.DataIO;
 
 public class Paging<T>
 {
-    public List<T> Items { get; set; } = [];
-    public int PageIndex { get; set; }
-    public int PageCount { get; set; }
 }

@@ -42,8 +42,6 @@ public class DesignCollection<T>(Func<T, string> getName) : IEnumerable<T> where
 
     public void Add(T item) => _items.Add(item);
 
-    public bool Remove(T item) => _items.Remove(item);
-
     public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -30,7 +30,7 @@ public static class DesignDataFileManager
             foreach (var file in Directory.GetFiles(modules, "*" + ModuleExtension, SearchOption.AllDirectories).Order(StringComparer.Ordinal))
             {
                 var module = JsonConverterEx.DeserializeObject<ModuleDesign>(File.ReadAllText(file));
-                module.Name = Path.GetFileName(file)[..^ModuleExtension.Length];
+                module.Name = NameOf(file, ModuleExtension);
                 data.Modules.Add(module);
                 var dir = Path.GetDirectoryName(file)!;
                 data.ModuleFolders[module.Name] = ToFolder(modules, dir);
@@ -45,7 +45,7 @@ public static class DesignDataFileManager
             foreach (var file in Directory.GetFiles(frames, "*" + PageFrameExtension).Order(StringComparer.Ordinal))
             {
                 var frame = JsonConverterEx.DeserializeObject<PageFrameDesign>(File.ReadAllText(file));
-                frame.Name = Path.GetFileName(file)[..^PageFrameExtension.Length];
+                frame.Name = NameOf(file, PageFrameExtension);
                 data.PageFrames.Add(frame);
             }
         }
@@ -80,7 +80,7 @@ public static class DesignDataFileManager
         foreach (var file in Directory.GetFiles(modules, "*" + ModuleExtension, SearchOption.AllDirectories).Where(f => !written.Contains(f)))
         {
             File.Delete(file);
-            File.Delete(ScriptPath(Path.GetDirectoryName(file)!, Path.GetFileName(file)[..^ModuleExtension.Length]));
+            File.Delete(ScriptPath(Path.GetDirectoryName(file)!, NameOf(file, ModuleExtension)));
         }
         foreach (var dir in Directory.GetDirectories(modules, "*", SearchOption.AllDirectories).OrderByDescending(d => d.Length))
         {
@@ -119,6 +119,8 @@ public static class DesignDataFileManager
             DetailLayouts = new() { [string.Empty] = new DetailLayoutDesign { Layout = grid } },
         };
     }
+
+    static string NameOf(string file, string extension) => Path.GetFileName(file)[..^extension.Length];
 
     static string ScriptPath(string dir, string moduleName) => Path.Combine(dir, moduleName + ScriptExtension);
 

@@ -1,5 +1,6 @@
 // Replaces part of the runtime library Codeer.LowCode.Blazor: the field design kinds found by reflection, with their display names.
 using Codeer.LowCode.Blazor.Repository.Design;
+using Codeer.LowCode.Blazor.Utils;
 
 namespace Codeer.LowCode.Blazor.DesignLogic;
 
@@ -30,7 +31,7 @@ public static class FieldDesignManager
     static List<Type> Find(Type baseType)
         => AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => a == Runtime || a.GetReferencedAssemblies().Any(r => r.Name == Runtime.GetName().Name))
-            .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.OfType<Type>().ToArray(); } })
+            .SelectMany(TypeFinder.GetLoadableTypes)
             .Where(t => t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
             .OrderBy(GetDisplayName, StringComparer.Ordinal)
             .ToList();

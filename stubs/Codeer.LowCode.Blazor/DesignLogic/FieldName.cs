@@ -29,9 +29,7 @@ public class VariableName
         var text = variable ?? string.Empty;
         var dot = text.LastIndexOf('.');
         FieldName = new FieldName(dot < 0 ? text : text[..dot]);
-        Member = dot < 0 ? string.Empty : text[(dot + 1)..];
     }
 
     public FieldName FieldName { get; }
-    public string Member { get; }
 }

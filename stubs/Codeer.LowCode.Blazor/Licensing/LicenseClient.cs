@@ -6,9 +6,7 @@ public class LicenseClient
 {
     public const string RefusalMessage = "The license server refused the request.";
 
-    readonly HttpClient _httpClient;
-
-    public LicenseClient(HttpClient httpClient) => _httpClient = httpClient;
+    public LicenseClient(HttpClient httpClient) { }
 
     public Task<LicenseInfo> Activate(string uniqueId, string licenseKey, string comment)
         => Task.FromException<LicenseInfo>(new InvalidOperationException(RefusalMessage));

@@ -1,6 +1,6 @@
 // Replaces part of the runtime library Codeer.LowCode.Blazor: the pro-code components a design can name,
 // found by their marker attributes in the assemblies loaded in the process (none when no such assembly is loaded).
-using System.Reflection;
+using Codeer.LowCode.Blazor.Utils;
 
 namespace Codeer.LowCode.Blazor.ProCode;
 
@@ -13,23 +13,11 @@ public static class ProCodeManager
     static List<string> FindTypeNames<TMarker>() where TMarker : Attribute
         => AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => !a.IsDynamic)
-            .SelectMany(GetTypes)
+            .SelectMany(TypeFinder.GetLoadableTypes)
             .Where(t => t is { IsAbstract: false, FullName: not null } && t.IsDefined(typeof(TMarker), false))
             .Select(t => t.FullName!)
             .Order()
             .ToList();
-
-    static IEnumerable<Type> GetTypes(Assembly assembly)
-    {
-        try
-        {
-            return assembly.GetTypes();
-        }
-        catch (ReflectionTypeLoadException e)
-        {
-            return e.Types.OfType<Type>();
-        }
-    }
 }
 
 /// <summary>

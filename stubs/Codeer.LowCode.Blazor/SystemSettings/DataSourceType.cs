@@ -6,6 +6,4 @@ public enum DataSourceType
     SQLServer,
     Oracle,
     MySQL,
-    PostgreSQL,
-    SQLite,
 }

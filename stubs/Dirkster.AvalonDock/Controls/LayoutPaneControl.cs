@@ -11,12 +11,13 @@ namespace AvalonDock.Controls;
 
 internal sealed class LayoutPaneControl : TabControl
 {
-    readonly IEnumerable<LayoutContent> _contents;
+    readonly IEnumerable<LayoutElement> _children;
 
-    public LayoutPaneControl(IEnumerable<LayoutContent> contents, INotifyCollectionChanged changes)
+    /// <param name="children">ペインのChildren (変更を通知するコレクション)</param>
+    public LayoutPaneControl(IEnumerable<LayoutElement> children)
     {
-        _contents = contents;
-        changes.CollectionChanged += (_, _) => Sync();
+        _children = children;
+        ((INotifyCollectionChanged)children).CollectionChanged += (_, _) => Sync();
         Sync();
     }
 
@@ -39,7 +40,7 @@ internal sealed class LayoutPaneControl : TabControl
 
     void Sync()
     {
-        var contents = _contents.ToList();
+        var contents = _children.OfType<LayoutContent>().ToList();
         foreach (var tab in Items.OfType<TabItem>().Where(t => !contents.Contains(ContentOf(t)!)).ToList())
         {
             BindingOperations.ClearAllBindings(tab);

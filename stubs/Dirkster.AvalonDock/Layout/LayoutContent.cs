@@ -1,6 +1,5 @@
 // Stand-in for AvalonDock's layout model: only the members the designer calls.
 // A document or a tool pane: its content, title, selection in its pane, activation and closing.
-using System.ComponentModel;
 using System.Windows.Markup;
 
 namespace AvalonDock.Layout;
@@ -55,7 +54,6 @@ public abstract class LayoutContent : LayoutElement
                     if (sibling != this) sibling.IsSelected = false;
                 }
             }
-            IsSelectedChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -76,33 +74,20 @@ public abstract class LayoutContent : LayoutElement
         }
     }
 
-    public event EventHandler? IsSelectedChanged;
-
-    public event EventHandler? IsActiveChanged;
-
-    public event EventHandler<CancelEventArgs>? Closing;
-
-    public event EventHandler? Closed;
-
     /// <summary>
-    /// 閉じる (DocumentClosing / Closing で取り消せる)
+    /// 閉じる
     /// </summary>
     public void Close()
     {
         var manager = Root?.Manager;
-        if (this is LayoutDocument document && manager != null && !manager.OnDocumentClosing(document)) return;
-        var args = new CancelEventArgs();
-        Closing?.Invoke(this, args);
-        if (args.Cancel) return;
         Parent?.RemoveChild(this);
-        Closed?.Invoke(this, EventArgs.Empty);
-        if (this is LayoutDocument closed) manager?.OnDocumentClosed(closed);
+        if (this is LayoutDocument document) manager?.OnDocumentClosed(document);
     }
 
     internal void SetActive(bool value)
     {
         if (value) IsSelected = true;
-        if (SetField(ref _isActive, value, nameof(IsActive))) IsActiveChanged?.Invoke(this, EventArgs.Empty);
+        SetField(ref _isActive, value, nameof(IsActive));
     }
 }
 

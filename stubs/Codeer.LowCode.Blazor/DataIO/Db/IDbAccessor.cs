@@ -10,6 +10,4 @@ public interface IDbAccessor
 
 public class ParamAndRawDbTypeName
 {
-    public string Name { get; set; } = string.Empty;
-    public string RawDbTypeName { get; set; } = string.Empty;
 }

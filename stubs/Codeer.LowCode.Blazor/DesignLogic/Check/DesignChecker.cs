@@ -87,7 +87,7 @@ public static class DesignChecker
         /// </summary>
         IEnumerable<(string Member, string Message)> CheckField(FieldDesignBase field, string ownerModule, string defaultConditionModule)
         {
-            foreach (var p in field.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+            foreach (var p in field.GetDesignProperties())
             {
                 var value = p.GetValue(field);
                 if (value is ModuleMatchCondition condition)
@@ -151,12 +151,11 @@ public static class DesignChecker
             void Add(ModuleLayoutType type, string layout, string member, string name)
                 => _result.Add(new LayoutDesignCheckInfo(new() { Module = module.Name, LayoutType = type, Layout = layout, Member = member }, NoField(name, module.Name)));
 
-            foreach (var (name, detail) in module.DetailLayouts)
-                foreach (var (path, field) in FieldLayouts(detail.Layout, nameof(detail.Layout)).Where(f => !HasField(module, f.Field.FieldName)))
-                    Add(ModuleLayoutType.DetailLayout, name, $"{path}.{nameof(field.FieldName)}", field.FieldName);
-            foreach (var (name, search) in module.SearchLayouts)
-                foreach (var (path, field) in FieldLayouts(search.Layout, nameof(search.Layout)).Where(f => !HasField(module, f.Field.FieldName)))
-                    Add(ModuleLayoutType.SearchLayout, name, $"{path}.{nameof(field.FieldName)}", field.FieldName);
+            var layouts = module.DetailLayouts.Select(l => (ModuleLayoutType.DetailLayout, l.Key, l.Value.Layout))
+                .Concat(module.SearchLayouts.Select(l => (ModuleLayoutType.SearchLayout, l.Key, l.Value.Layout)));
+            foreach (var (type, name, layout) in layouts)
+                foreach (var (path, field) in FieldLayouts(layout, nameof(DetailLayoutDesign.Layout)).Where(f => !HasField(module, f.Field.FieldName)))
+                    Add(type, name, $"{path}.{nameof(field.FieldName)}", field.FieldName);
             foreach (var (name, list) in module.ListLayouts)
                 for (var r = 0; r < list.Elements.Count; r++)
                     for (var c = 0; c < list.Elements[r].Count; c++)
@@ -168,7 +167,6 @@ public static class DesignChecker
         {
             IEnumerable<(string, LayoutDesignBase?)> children = layout switch
             {
-                FieldLayoutDesign field => [],
                 GridLayoutDesign grid => grid.Rows.SelectMany((row, r) => row.Columns.Select((column, c) => ($"{path}.Rows[{r}].Columns[{c}].Layout", column.Layout))),
                 CanvasLayoutDesign canvas => canvas.Elements.Select((e, i) => ($"{path}.Elements[{i}].Layout", e.Layout)),
                 TabLayoutDesign tab => tab.Layouts.Select((l, i) => ($"{path}.Layouts[{i}]", (LayoutDesignBase?)l)),

@@ -7,15 +7,12 @@ public class ModuleData
     /// モジュール名
     /// </summary>
     public string Name { get; set; } = string.Empty;
-    public string Id { get; set; } = string.Empty;
 }
 
 public class ModuleSubmitData
 {
-    public ModuleData Data { get; set; } = new();
 }
 
 public class ModuleSubmitResult
 {
-    public string Id { get; set; } = string.Empty;
 }

@@ -37,7 +37,7 @@ public abstract class FieldDesignBase
     {
         var type = TypeFinder.GetType(typeName) ?? throw new ArgumentException($"Unknown field design type: {typeName}", nameof(typeName));
         var created = (FieldDesignBase)Activator.CreateInstance(type)!;
-        foreach (var src in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+        foreach (var src in GetDesignProperties())
         {
             var dst = type.GetProperty(src.Name, BindingFlags.Public | BindingFlags.Instance);
             if (dst is null || !dst.CanWrite || !dst.PropertyType.IsAssignableFrom(src.PropertyType)) continue;
@@ -52,7 +52,7 @@ public abstract class FieldDesignBase
     public virtual void ApplyDefaultValues(DesignerScope scope)
     {
         if (string.IsNullOrEmpty(Name)) Name = FieldDesignManager.GetDisplayName(GetType());
-        foreach (var p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0))
+        foreach (var p in GetDesignProperties().Where(p => p.CanWrite))
         {
             if (p.GetValue(this) != null) continue;
             if (p.PropertyType == typeof(string)) p.SetValue(this, string.Empty);
@@ -60,4 +60,10 @@ public abstract class FieldDesignBase
                 p.SetValue(this, Activator.CreateInstance(p.PropertyType));
         }
     }
+
+    /// <summary>
+    /// 読めるpublicなプロパティ (インデクサは除く)
+    /// </summary>
+    internal IEnumerable<PropertyInfo> GetDesignProperties()
+        => GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanRead && p.GetIndexParameters().Length == 0);
 }

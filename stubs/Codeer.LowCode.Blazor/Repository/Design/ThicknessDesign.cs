@@ -6,16 +6,6 @@ namespace Codeer.LowCode.Blazor.Repository.Design;
 
 public class ThicknessDesign
 {
-    public ThicknessDesign() { }
-
-    public ThicknessDesign(ThicknessDesign src)
-    {
-        Left = src.Left;
-        Top = src.Top;
-        Right = src.Right;
-        Bottom = src.Bottom;
-    }
-
     public double? Left { get; set; }
     public double? Top { get; set; }
     public double? Right { get; set; }
