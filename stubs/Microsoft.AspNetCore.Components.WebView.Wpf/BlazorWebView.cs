@@ -1,5 +1,5 @@
-// Stand-in for the WPF BlazorWebView: only the members the designer calls. It holds the settings of the
-// real control and a blank WebView2 (started when loaded, so that CoreWebView2 is there); it renders no component.
+// Stand-in for the WPF BlazorWebView: only the members the designer calls. It holds a WebView2, started when loaded;
+// once its core is ready, the served WebViewManager (WpfWebViewManager) renders the root components into it.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,6 +10,8 @@ namespace Microsoft.AspNetCore.Components.WebView.Wpf;
 
 public class BlazorWebView : Control
 {
+    WpfWebViewManager? _manager;
+
     public BlazorWebView()
     {
         AddVisualChild(WebView);
@@ -22,8 +24,20 @@ public class BlazorWebView : Control
             catch (Exception)
             {
                 // WebView2ランタイムが無い環境では空のまま
+                return;
             }
+            if (_manager != null) return;
+            _manager = new WpfWebViewManager(WebView.CoreWebView2, this);
+            await _manager.StartAsync(RootComponents);
         };
+        // タブの切り替えでは残し、閉じたドキュメントやウィンドウから外れた時に片付ける
+        Unloaded += (_, _) => Dispatcher.BeginInvoke(async () =>
+        {
+            if (IsLoaded || Window.GetWindow(this)?.IsVisible == true || _manager == null) return;
+            var manager = _manager;
+            _manager = null;
+            await manager.DisposeAsync();
+        });
     }
 
     public string? HostPage { get; set; }
