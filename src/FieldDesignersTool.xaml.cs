@@ -1,4 +1,5 @@
 using Codeer.LowCode.Blazor.DesignLogic;
+using Codeer.LowCode.Blazor.Designer.Views.Panes;
 using Codeer.LowCode.Blazor.Json;
 using Codeer.LowCode.Blazor.Repository.Design;
 using System.Windows;
@@ -74,6 +75,14 @@ namespace Codeer.LowCode.Blazor.Designer
         private void Copy_Click(object sender, RoutedEventArgs e) => CopySelected();
 
         private void Tree_MouseDoubleClick(object sender, MouseButtonEventArgs e) => CopySelected();
+
+        /// <summary>
+        /// 右クリックした種類を選択する (Copyはその種類を置く)
+        /// </summary>
+        private void Tree_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (SolutionTreeControl.FindTreeViewItem(e.OriginalSource) is { } item) item.IsSelected = true;
+        }
 
         private void Tree_KeyDown(object sender, KeyEventArgs e)
         {

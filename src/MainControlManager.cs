@@ -53,6 +53,8 @@ namespace Codeer.LowCode.Blazor.Designer
 
         public ReferenceSearchControl References { get; private set; } = null!;
 
+        public LayoutAnchorable ReferencesDoc { get; private set; } = null!;
+
         public LayoutDocumentPane? DocumentPane { get; private set; }
 
         public Dictionary<string, ModuleLayoutDesigner> ModuleLayoutDesigners { get; } = [];
@@ -84,7 +86,7 @@ namespace Codeer.LowCode.Blazor.Designer
         /// メインウィンドウのペインを受け取る
         /// </summary>
         public void Initialize(DockingManager dockingManager, LayoutDocumentPane documentPane, LayoutAnchorable propertyDoc, PropertyControl property,
-            FieldDesignersTool toolBox, SolutionTreeControl solutionTree, ReferenceSearchControl references)
+            FieldDesignersTool toolBox, SolutionTreeControl solutionTree, ReferenceSearchControl references, LayoutAnchorable referencesDoc)
         {
             _dockingManager = dockingManager;
             DocumentPane = documentPane;
@@ -93,6 +95,7 @@ namespace Codeer.LowCode.Blazor.Designer
             ToolBox = toolBox;
             SolutionTree = solutionTree;
             References = references;
+            ReferencesDoc = referencesDoc;
             dockingManager.ActiveContentChanged += (_, _) => OnActiveContentChanged();
             dockingManager.DocumentClosed += (_, e) => OnDocumentClosed(e.Document);
         }
@@ -347,7 +350,7 @@ namespace Codeer.LowCode.Blazor.Designer
         {
             if (_dockingManager?.Layout?.ActiveContent is not LayoutDocument document || document == ActiveDocument) return;
             ActiveDocument = document;
-            Property?.Reset();
+            Property?.Clear();
             switch (document.Content)
             {
                 case IActivation activation:
@@ -383,7 +386,7 @@ namespace Codeer.LowCode.Blazor.Designer
             }
             if (document != ActiveDocument) return;
             ActiveDocument = null;
-            Property?.Reset();
+            Property?.Clear();
             CommandManager.InvalidateRequerySuggested();
         }
 

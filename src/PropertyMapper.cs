@@ -101,7 +101,7 @@ namespace Codeer.LowCode.Blazor.Designer
         /// <summary>
         /// 複数選択の全要素のプロパティ (読むのは先頭)
         /// </summary>
-        private class MultiPropertyInfo(PropertyInfo first) : IPropertyInfo
+        internal class MultiPropertyInfo(PropertyInfo first) : IPropertyInfo
         {
             public string Name => first.Name;
             public Type PropertyType => first.PropertyType;
@@ -110,10 +110,25 @@ namespace Codeer.LowCode.Blazor.Designer
 
             public void SetValue(object target, object? value)
             {
+                var before = GetValue(target);
                 foreach (var item in ((MultiFieldItem)target).ActualItems)
                 {
-                    item.GetType().GetProperty(Name)!.SetValue(item, value);
+                    var property = item.GetType().GetProperty(Name)!;
+                    property.SetValue(item, value is BorderStyleDesign border ? ChangedSides(property.GetValue(item) as BorderStyleDesign, before as BorderStyleDesign, border) : value);
                 }
+            }
+
+            /// <summary>
+            /// 枠線は先頭の要素から変わった辺だけを、各要素の枠線の写しに書く
+            /// </summary>
+            private static BorderStyleDesign ChangedSides(BorderStyleDesign? own, BorderStyleDesign? before, BorderStyleDesign value)
+            {
+                var result = new BorderStyleDesign(own ?? value);
+                foreach (var side in typeof(BorderStyleDesign).GetProperties().Where(p => p.CanWrite && before != null && !Equals(p.GetValue(before), p.GetValue(value))))
+                {
+                    side.SetValue(result, side.GetValue(value));
+                }
+                return result;
             }
         }
     }

@@ -53,8 +53,8 @@ public class TreeViewDragDropContext
         }
 
         // If it is a folder, it will not be dropped into a folder that is in a lower hierarchy
-        if (itemVmFrom.TreeViewItemType == SolutionTreeItemType.Folder && itemVmTo.RelativePathToModuleRoot
-            .StartsWith(itemVmFrom.RelativePathToModuleRoot, StringComparison.OrdinalIgnoreCase))
+        if (itemVmFrom.TreeViewItemType == SolutionTreeItemType.Folder && (itemVmTo.RelativePathToModuleRoot + Path.DirectorySeparatorChar)
+            .StartsWith(itemVmFrom.RelativePathToModuleRoot + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
         {
             return false;
         }

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Highlighting;
 
 namespace ICSharpCode.AvalonEdit;
 
@@ -22,16 +21,6 @@ public class TextEditor : TextBox
     }
 
     public TextDocument Document { get; }
-
-    /// <summary>
-    /// 行番号の表示 (この代替では描かない)
-    /// </summary>
-    public bool ShowLineNumbers { get; set; }
-
-    /// <summary>
-    /// 構文の色分け (この代替では描かない)
-    /// </summary>
-    public IHighlightingDefinition? SyntaxHighlighting { get; set; }
 
     /// <summary>
     /// キャレットの位置 (先頭からの文字数)

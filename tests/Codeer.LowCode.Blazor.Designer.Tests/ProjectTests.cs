@@ -104,6 +104,22 @@ public class ProjectTests : IDisposable
     }
 
     [Fact]
+    public void FolderDropsOnlyOutsideItsOwnSubtree()
+    {
+        var root = Path.Combine(_dir, "Modules");
+        SolutionTreeItemViewModel Folder(string path) => new(SolutionTreeItemType.Folder, Path.GetFileName(path), Path.Combine(root, path))
+        {
+            ModuleRootPath = root,
+            RelativePathToModuleRoot = path,
+        };
+        var b = Folder("B");
+        var context = new TreeViewDragDropContext();
+
+        Assert.True(context.CanDropAll([b], Folder("BC")));
+        Assert.False(context.CanDropAll([b], Folder(Path.Combine("B", "C"))));
+    }
+
+    [Fact]
     public void BrokenProjectDoesNotReplaceTheOpenOne()
     {
         var vm = NewProject("p");

@@ -33,7 +33,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
                 info.SetValue(current, info.GetValue(prev));
             }
             // 戻したページは別のオブジェクトなので、プロパティの選択を外す
-            MainControlManager.Property?.Reset();
+            MainControlManager.Property?.Clear();
             OnExecute?.Invoke(this, EventArgs.Empty);
         }
 

@@ -3,7 +3,6 @@ using Codeer.LowCode.Blazor.DesignLogic.Check;
 using Codeer.LowCode.Blazor.Designer.Extensibility;
 using Codeer.LowCode.Blazor.Designer.Views.Controls.Base;
 using Codeer.LowCode.Blazor.Designer.Views.Panes;
-using ICSharpCode.AvalonEdit.Highlighting;
 using Microsoft.Extensions.DependencyInjection;
 using System.Windows;
 using System.Windows.Controls;
@@ -37,7 +36,6 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             _undoManager = new ScriptUndoManager(moduleName);
             _undoManager.OnExecute += (_, _) => SetText(_undoManager.Script);
             InitializeComponent();
-            _editor.SyntaxHighlighting = HighlightingManager.Instance.GetDefinition("C#");
             SetText(_undoManager.Script);
             _editor.TextChanged += (_, _) =>
             {

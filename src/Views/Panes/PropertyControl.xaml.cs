@@ -216,7 +216,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             Show();
         }
 
-        private void Clear()
+        public void Clear()
         {
             _selection.Clear();
             _moduleName = null;

@@ -111,7 +111,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
         private static IEnumerable<SolutionTreeItemViewModel> Descendants(IEnumerable<SolutionTreeItemViewModel> items)
             => items.SelectMany(e => Descendants(e.Children).Prepend(e));
 
-        private static TreeViewItem? FindTreeViewItem(object source)
+        internal static TreeViewItem? FindTreeViewItem(object source)
         {
             var current = source as DependencyObject;
             while (current != null && current is not TreeViewItem)
@@ -194,6 +194,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             if (SelectedItem is not { TreeViewItemType: SolutionTreeItemType.Module } item) return;
             var results = new ModuleReferenceSearcher(MainControlManager.Vm.DesignData).FindModuleReferences(item.Name);
             MainControlManager.References.SetResults("Module", item.Name, results);
+            MainControlManager.ReferencesDoc.IsActive = true;
         }
 
         private void NewModule_Click(object sender, RoutedEventArgs e)

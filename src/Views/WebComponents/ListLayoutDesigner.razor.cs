@@ -1,4 +1,5 @@
 using Codeer.LowCode.Blazor.Components;
+using Codeer.LowCode.Blazor.Designer.Extensions;
 using Codeer.LowCode.Blazor.Designer.ViewModels;
 using Codeer.LowCode.Blazor.Designer.Views.Editors;
 using Codeer.LowCode.Blazor.Repository.Design;
@@ -91,9 +92,31 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
                     builder.CloseElement();
                 }
+                // 最後の行の末尾に空の要素が無ければ、空の要素を足す欄を出す (ツールボックスのPasteでフィールドを置く先)
+                if (row == layout.Elements[^1] && row.LastOrDefault()?.FieldName is not "")
+                {
+                    builder.OpenElement(14, "td");
+                    builder.AddAttribute(15, "class", "text-muted text-center");
+                    builder.AddAttribute(16, "style", "cursor:pointer;min-width:4rem;");
+                    builder.AddAttribute(17, "onclick", EventCallback.Factory.Create(this, () => AddElement(row)));
+                    builder.AddContent(18, "+");
+                    builder.CloseElement();
+                }
                 builder.CloseElement();
             }
             builder.CloseElement();
+        }
+
+        /// <summary>
+        /// 行の末尾に空の要素を足して選択する
+        /// </summary>
+        void AddElement(List<ListElement> row)
+        {
+            var element = new ListElement();
+            row.Add(element);
+            MainControlManager.UpdateState(ModuleName);
+            DesignerApp.ActiveUndoManager?.Process(ModuleUndoManager.CreateRootUndoContext(ModuleName, ModuleWindowType.ListLayout, MainControlManager.GetActiveListLayoutName(ModuleName) ?? string.Empty));
+            MainControlManager.Property?.SetDocumentItem(ModuleName, element, ModuleWindowType.ListLayout);
         }
 
         /// <summary>

@@ -45,6 +45,8 @@ namespace Codeer.LowCode.Blazor.Designer.Components
         {
             var design = Design;
             if (design == null) return;
+            // Undoで戻したページは別のオブジェクトなので、選択から外す
+            if (_selected != null && !((ModulePageDesign?[])[design.TopPageModuleDesign, .. design.Header.Links, .. design.Left.Links, .. design.Right.Links, .. design.OtherPageModuleDesigns]).Contains(_selected)) _selected = null;
 
             builder.OpenComponent<DesignerGlobalFontLoader>(0);
             builder.AddComponentParameter(1, nameof(DesignerGlobalFontLoader.PageFrame), LayoutDesignName);
@@ -59,6 +61,18 @@ namespace Codeer.LowCode.Blazor.Designer.Components
             RenderSection(builder, "Left", design.Left.Links, () => design.Left.Links.Add(new()), p => design.Left.Links.Remove(p));
             RenderSection(builder, "Right", design.Right.Links, () => design.Right.Links.Add(new()), p => design.Right.Links.Remove(p));
             RenderSection(builder, "Other Pages", design.OtherPageModuleDesigns, () => design.OtherPageModuleDesigns.Add(new()), p => design.OtherPageModuleDesigns.Remove(p));
+            if (_selected is { } page)
+            {
+                builder.OpenElement(30, "h6");
+                builder.AddContent(31, "Icon");
+                builder.CloseElement();
+                builder.OpenComponent<IconTextBox>(32);
+                builder.AddComponentParameter(33, nameof(IconTextBox.Icon), page.Icon);
+                builder.AddComponentParameter(34, nameof(IconTextBox.IconChanged), EventCallback.Factory.Create<string>(this, icon => Change(() => page.Icon = icon, () => page)));
+                builder.AddComponentParameter(35, nameof(IconTextBox.IconType), page.IconType);
+                builder.AddComponentParameter(36, nameof(IconTextBox.IconTypeChanged), EventCallback.Factory.Create<IconType>(this, type => Change(() => page.IconType = type, () => page)));
+                builder.CloseComponent();
+            }
             builder.CloseElement();
         }
 
@@ -113,7 +127,7 @@ namespace Codeer.LowCode.Blazor.Designer.Components
         {
             _selected = page;
             if (page != null) MainControlManager.Property?.SetPageFrameItem(page);
-            else MainControlManager.Property?.Reset();
+            else MainControlManager.Property?.Clear();
         }
 
         /// <summary>

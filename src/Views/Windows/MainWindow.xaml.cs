@@ -38,7 +38,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
         {
             InitializeComponent();
             _manager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
-            _manager.Initialize(_dockingManager, _documentPane, _propertyDoc, _property, _toolBox, _solutionTree, _references);
+            _manager.Initialize(_dockingManager, _documentPane, _propertyDoc, _property, _toolBox, _solutionTree, _references, _referencesDoc);
             RestoreLayout();
             UpdateTitle();
         }
@@ -153,6 +153,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
         private bool Save()
         {
             if (string.IsNullOrEmpty(Vm.CurrentFilePath)) return true;
+            // 入力中の値を確定する (テキストの入力はフォーカスを失った時に書くので、Ctrl+Sでは書かれていない)
+            (Keyboard.FocusedElement as UIElement)?.RaiseEvent(new RoutedEventArgs(LostFocusEvent));
             try
             {
                 Vm.Save();

@@ -9,7 +9,7 @@ namespace Codeer.LowCode.Blazor.Components;
 public class Resizer : ComponentBase
 {
     /// <summary>
-    /// 移動情報 (From: 移動前の位置 = ホスト先端からの距離, Delta: 移動量)
+    /// 移動情報 (From: 移動後の位置 = ホスト先端からの距離, Delta: 移動量)
     /// </summary>
     public class MovementArgs
     {
@@ -76,10 +76,9 @@ public class Resizer : ComponentBase
         var pointer = IsVertical ? e.ClientX : e.ClientY;
         var delta = pointer - _pointer;
         if (delta == 0) return;
-        var args = new MovementArgs { From = _position, Delta = delta };
         _pointer = pointer;
         _position += delta;
-        await OnMovement.InvokeAsync(args);
+        await OnMovement.InvokeAsync(new MovementArgs { From = _position, Delta = delta });
     }
 
     async Task End(MouseEventArgs e)

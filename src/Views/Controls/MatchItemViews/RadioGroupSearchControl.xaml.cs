@@ -22,11 +22,11 @@ internal partial class RadioGroupSearchControl : UserControl
 
 internal class RadioGroupSearchControlViewModel : SearchControlViewModelBase<string>
 {
-    protected override string SearchTargetVariable => Parent.SearchTargetField + ".Value";
+	protected override string SearchTargetVariable => Parent.SearchTargetField + ".Value";
 
-    public IEnumerable<string> Candidates => (Parent.FieldDesign as RadioGroupFieldDesign)?.Candidates ?? [];
+	public IEnumerable<string> Candidates => (Parent.FieldDesign as RadioGroupFieldDesign)?.Candidates ?? [];
 
-    public RadioGroupSearchControlViewModel(IMatchConditionData parent) : base(parent, parent.Condition, false)
-    {
-    }
+	public RadioGroupSearchControlViewModel(IMatchConditionData parent) : base(parent, parent.Condition, false)
+	{
+	}
 }

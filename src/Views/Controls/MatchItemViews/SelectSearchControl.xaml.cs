@@ -22,11 +22,11 @@ internal partial class SelectSearchControl : UserControl
 
 internal class SelectSearchControlViewModel : SearchControlViewModelBase<string>
 {
-    protected override string SearchTargetVariable => Parent.SearchTargetField + ".Value";
+	protected override string SearchTargetVariable => Parent.SearchTargetField + ".Value";
 
-    public IEnumerable<string> Candidates => (Parent.FieldDesign as SelectFieldDesign)?.Candidates ?? [];
+	public IEnumerable<string> Candidates => (Parent.FieldDesign as SelectFieldDesign)?.Candidates ?? [];
 
-    public SelectSearchControlViewModel(IMatchConditionData parent) : base(parent, parent.Condition, false)
-    {
-    }
+	public SelectSearchControlViewModel(IMatchConditionData parent) : base(parent, parent.Condition, false)
+	{
+	}
 }
