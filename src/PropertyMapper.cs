@@ -124,7 +124,8 @@ namespace Codeer.LowCode.Blazor.Designer
             private static BorderStyleDesign ChangedSides(BorderStyleDesign? own, BorderStyleDesign? before, BorderStyleDesign value)
             {
                 var result = new BorderStyleDesign(own ?? value);
-                foreach (var side in typeof(BorderStyleDesign).GetProperties().Where(p => p.CanWrite && before != null && !Equals(p.GetValue(before), p.GetValue(value))))
+                if (before == null) return result;
+                foreach (var side in typeof(BorderStyleDesign).GetProperties().Where(p => p.CanWrite && !Equals(p.GetValue(before), p.GetValue(value))))
                 {
                     side.SetValue(result, side.GetValue(value));
                 }

@@ -9,7 +9,7 @@ namespace Microsoft.AspNetCore.Components.WebView.Wpf;
 internal sealed class WpfWebViewManager : WebViewManager
 {
     // デザイナーのページの仮想のオリジン(WebResourceRequestedで答えるので、通信はしない)
-    internal static readonly Uri AppOrigin = new("https://designer.localhost/");
+    static readonly Uri AppOrigin = new("https://designer.localhost/");
 
     // blazor.webview.jsが呼ぶwindow.externalをchrome.webviewで渡す
     const string ExternalScript =
