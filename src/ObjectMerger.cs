@@ -87,6 +87,11 @@ namespace Codeer.LowCode.Blazor.Designer
                 return MergeCollection(t, iColl!, elemType!, left, right);
             }
 
+            // 型の違う兄弟クラスはメンバーを読み合えないので右を優先
+            if (!t.IsInstanceOfType(right))
+            {
+                return right;
+            }
             return MergeObjectMembers(t, left, right, visited);
         }
 
@@ -333,6 +338,11 @@ namespace Codeer.LowCode.Blazor.Designer
 
         static object CreateInstanceOrThrow(Type t)
         {
+            // 構造体は既定のコンストラクタで作る
+            if (t.IsValueType)
+            {
+                return Activator.CreateInstance(t)!;
+            }
             var ctor = t.GetConstructor(Type.EmptyTypes);
             if (ctor == null)
             {

@@ -85,7 +85,12 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
             Parent.MainControlManager.ToolBox?.UpdateTree();
         }
 
-        private Action<string> ParentEffect() => _ => Effect?.Invoke(Value.Value.ToList());
+        // Undoの状態を積む前に編集した値を書き込む
+        private Action<string> ParentEffect() => _ =>
+        {
+            UpdateValues();
+            Effect?.Invoke(Value.Value.ToList());
+        };
 
         private void AddItem()
         {

@@ -41,7 +41,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
                 ModuleName = PropertyBinder.Bind(this, searchConditions, a => a.ModuleName).ToReactiveProperty();
                 ModuleName.Subscribe(name =>
                 {
-                    searchConditions.Condition = null!;
+                    searchConditions.Condition = new MultiMatchCondition();
                     MatchConditions.Value = string.IsNullOrEmpty(name) ? null : new MatchConditionsViewModelSlim(parent, searchConditions, name);
                 });
                 ModuleName.BindUndo(this);

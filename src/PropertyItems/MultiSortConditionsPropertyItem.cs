@@ -99,6 +99,8 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
                     return;
                 }
 
+                // Undoの状態を積む前に編集した値を書き込む
+                UpdateValues();
                 Effect.Invoke(value.ToList());
             };
         }

@@ -140,6 +140,8 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems {
             if (Value?.Value?.ToList() is not { } value) {
                 return;
             }
+            // Undoの状態を積む前に編集した値を書き込む
+            UpdateValues();
             Effect(value);
         };
 

@@ -78,6 +78,8 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
         {
             var list = Value?.Value.ToList();
             if (list == null) return;
+            // Undoの状態を積む前に編集した値を書き込む
+            UpdateValues();
             Effect(list);
         }
 

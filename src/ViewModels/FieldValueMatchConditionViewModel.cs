@@ -30,19 +30,23 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             _parent = parent;
 
             Value = new(Cast(condition.Value.GetValue()), ReactivePropertyMode.DistinctUntilChanged);
+            Value.Subscribe(v => condition.Value.SetValue(v));
 
-            Comparison = new(condition.Comparison.ToString(), ReactivePropertyMode.DistinctUntilChanged);
+            // 否定(NotEqual)は「Equal」を否定したものとして表示する
+            Comparison = new((condition.Comparison == MatchComparison.NotEqual ? MatchComparison.Equal : condition.Comparison).ToString(), ReactivePropertyMode.DistinctUntilChanged);
             Comparison.Subscribe(s =>
             {
                 if (Enum.TryParse<MatchComparison>(s, out var result))
                 {
-                    condition.Comparison = result;
+                    if (result != MatchComparison.Equal) IsInverted.Value = false;
+                    condition.Comparison = result == MatchComparison.Equal && IsInverted.Value ? MatchComparison.NotEqual : result;
                 }
             });
 
             IsInverted=new(condition.Comparison==MatchComparison.NotEqual, ReactivePropertyMode.DistinctUntilChanged);
             IsInverted.Subscribe(b=>{ 
-                condition.Comparison = b?MatchComparison.NotEqual:MatchComparison.Equal; 
+                if (b) Comparison.Value = MatchComparison.Equal.ToString();
+                Comparison.ForceNotify();
             });
         }
 

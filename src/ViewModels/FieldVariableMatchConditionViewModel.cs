@@ -27,6 +27,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             _parent = parent;
 
             Value = new(condition.Variable, ReactivePropertyMode.DistinctUntilChanged);
+            Value.Subscribe(v => condition.Variable = v);
 
             Comparison = new(condition.Comparison.ToString(), ReactivePropertyMode.DistinctUntilChanged);
             Comparison.Subscribe(s =>

@@ -135,4 +135,31 @@ public class ConditionTests
         range.LessThan.Value.Value.Value = null;
         Assert.Null(row.Condition);
     }
+
+    [Fact]
+    public void FieldConditionRowsWriteTheirEditsBack()
+    {
+        var value = Value("Name.Value", Equal, "a");
+        new FieldValueMatchConditionViewModel(null!, value).Value.Value = "b";
+        var variable = new FieldVariableMatchCondition { Variable = "CurrentUser.Id.Value" };
+        new FieldVariableMatchConditionViewModel(null!, variable).Value.Value = "CurrentUser.Name.Value";
+
+        Assert.Equal("b", value.Value.GetValue());
+        Assert.Equal("CurrentUser.Name.Value", variable.Variable);
+    }
+
+    [Fact]
+    public void InversionIsTheNegatedEqualComparison()
+    {
+        var condition = Value("Name.Value", Like, "a");
+        var row = new FieldValueMatchConditionViewModel(null!, condition);
+
+        row.IsInverted.Value = true;
+        Assert.Equal((NotEqual, "Equal"), (condition.Comparison, row.Comparison.Value));
+        var reopened = new FieldValueMatchConditionViewModel(null!, condition);
+        Assert.Equal(("Equal", true), (reopened.Comparison.Value, reopened.IsInverted.Value));
+
+        row.Comparison.Value = "Like";
+        Assert.Equal((Like, false), (condition.Comparison, row.IsInverted.Value));
+    }
 }

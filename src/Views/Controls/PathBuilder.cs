@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Windows.Media;
 
@@ -49,7 +50,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Controls
                         {
                             sb.Append("L ");
                         }
-                        sb.Append($"{pt.X + OffsetX},{pt.Y + OffsetY} ");
+                        sb.Append(CultureInfo.InvariantCulture, $"{pt.X + OffsetX},{pt.Y + OffsetY} ");
                         break;
 
                     case "Q":
@@ -57,7 +58,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Controls
                         {
                             sb.Append("Q ");
                         }
-                        sb.Append($"{pt.X1 + OffsetX},{pt.Y1 + OffsetY},{pt.X + OffsetX},{pt.Y + OffsetY} ");
+                        sb.Append(CultureInfo.InvariantCulture, $"{pt.X1 + OffsetX},{pt.Y1 + OffsetY},{pt.X + OffsetX},{pt.Y + OffsetY} ");
                         break;
                 }
                 before = pt.Command;

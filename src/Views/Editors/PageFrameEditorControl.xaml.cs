@@ -36,7 +36,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             _name = name;
             _document = document;
             _undoManager = new PageFrameUndoManager(name);
-            _undoManager.OnExecute += (_, _) => DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().UpdatePageFrame(name);
+            _undoManager.OnExecute += (_, _) => DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().UpdatePageFrame(_name);
             InitializeComponent();
             _blazorWebViewElement.RootComponents[0].Parameters = new Dictionary<string, object?>
             {
@@ -50,6 +50,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         public void SetPageFrameName(string name)
         {
             _name = name;
+            _undoManager.ChangeFrameName(name);
         }
 
         private void ModuleDesignerControl_Loaded(object sender, RoutedEventArgs e)

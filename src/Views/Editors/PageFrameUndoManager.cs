@@ -8,7 +8,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
     /// </summary>
     internal class PageFrameUndoManager : BaseUndoManagerInstance<PageFrameDesign>
     {
-        private readonly string _frameName;
+        private string _frameName;
 
         public event EventHandler? OnExecute;
 
@@ -41,5 +41,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         /// プロパティでの変更もデザイナーに映す
         /// </summary>
         protected override void OnProcess() => MainControlManager.UpdatePageFrame(_frameName);
+
+        public void ChangeFrameName(string newName) => _frameName = newName;
     }
 }

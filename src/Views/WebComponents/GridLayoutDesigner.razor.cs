@@ -470,7 +470,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             string margin = row.Margin.ToString("margin");
             if (!string.IsNullOrWhiteSpace(row.BackgroundColor))
             {
-                margin = "background-color:" + row.BackgroundColor;
+                margin += "background-color:" + row.BackgroundColor;
             }
             if (!row.Height.HasValue)
             {
