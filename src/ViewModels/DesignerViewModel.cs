@@ -83,7 +83,7 @@ public class DesignerViewModel
     public IEnumerable<string> GetResources()
     {
         var folder = GetResourcesFolder();
-        if (!Directory.Exists(folder)) return [];
+        if (string.IsNullOrEmpty(CurrentFilePath) || !Directory.Exists(folder)) return [];
         return Directory.GetFiles(folder, "*", SearchOption.AllDirectories)
             .Select(f => Path.GetRelativePath(folder, f).Replace('\\', '/'))
             .Order(StringComparer.Ordinal)

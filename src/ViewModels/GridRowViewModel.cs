@@ -147,7 +147,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             foreach ((int c, GridColumn cell) in _gridRow.Columns.WithIndex())
             {
                 using var _ = DesignerApp.ActiveUndoManager?.Pause();
-                Borders.Apply(cell, c == 0 ? left : c == maxIndex ? right : rest);
+                Borders.Apply(cell, c == 0 ? (c == maxIndex ? left with { Right = right.Right } : left) : c == maxIndex ? right : rest);
                 MainControlManager.Property.UpdateProperty(cell, nameof(GridColumn.BorderStyle));
             }
             MainControlManager.UpdateState(Design.Name);

@@ -10,7 +10,7 @@ public enum CommonFileDialogResult
     Cancel,
 }
 
-public class CommonOpenFileDialog
+public class CommonOpenFileDialog : IDisposable
 {
     public bool IsFolderPicker { get; set; }
 
@@ -28,4 +28,7 @@ public class CommonOpenFileDialog
         FileName = dialog is OpenFolderDialog folder ? folder.FolderName : ((OpenFileDialog)dialog).FileName;
         return CommonFileDialogResult.Ok;
     }
+
+    // The WPF dialogs it runs on hold nothing to release.
+    public void Dispose() { }
 }

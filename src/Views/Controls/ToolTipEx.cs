@@ -32,7 +32,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Controls
 
             string text = GetText(d);
             string inputGestureText = GetInputGestureText(d);
-            tooltip.Content = text + " (" + inputGestureText + ")";
+            tooltip.Content = string.IsNullOrEmpty(inputGestureText) ? text : text + " (" + inputGestureText + ")";
         }
     }
 }

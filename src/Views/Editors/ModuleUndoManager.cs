@@ -45,7 +45,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             var newModuleUndoContext = new ModuleUndoContext()
             {
                 ModuleDesign = JsonConverterEx.JsonClone(raw),
-                Location = (context as UndoContextData)?.Location,
+                Location = (context as UndoContextData)?.Location ?? (context as SqlUndoContextData)?.Location,
             };
 
             if (context is SqlUndoContextData sqlUndoContextData)

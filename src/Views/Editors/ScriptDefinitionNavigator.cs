@@ -277,6 +277,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             VariableDeclaratorSyntax localDecl = localScope.DescendantNodes()
                 .OfType<VariableDeclaratorSyntax>()
                 .Where(v => v.Identifier.ValueText == name && v.SpanStart <= usagePos)
+                .Where(v => v.Ancestors().OfType<LocalFunctionStatementSyntax>().FirstOrDefault() == localFunc)
                 .OrderByDescending(v => v.SpanStart)
                 .FirstOrDefault();
 
@@ -297,18 +298,18 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
                 }
             }
 
-            // 3) ワークフロー引数
+            // 3) ワークフロー引数 (使っている位置を含む関数・ラムダのもの)
             var wfParam = root.DescendantNodes().OfType<ParameterSyntax>()
-                .FirstOrDefault(p => p.Identifier.ValueText == name);
+                .FirstOrDefault(p => p.Identifier.ValueText == name && (p.Parent is ParameterListSyntax ? p.Parent.Parent : p.Parent)?.Span.Contains(usagePos) == true);
             if (wfParam != null)
             {
                 var pos = wfParam.Identifier.GetLocation().GetLineSpan().StartLinePosition;
                 return new ScriptDefinitionLocation { ModuleName = moduleName, Line = pos.Line, Column = pos.Character };
             }
 
-            // 4) スクリプト全体の変数宣言
+            // 4) スクリプト全体の変数宣言 (関数の中の宣言は除く)
             var field = root.DescendantNodes().OfType<VariableDeclaratorSyntax>()
-                .FirstOrDefault(v => v.Identifier.ValueText == name);
+                .FirstOrDefault(v => v.Identifier.ValueText == name && !v.Ancestors().OfType<LocalFunctionStatementSyntax>().Any());
             if (field != null)
             {
                 var pos = field.Identifier.GetLocation().GetLineSpan().StartLinePosition;
@@ -326,7 +327,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         {
             VariableDeclaratorSyntax decl = root.DescendantNodes()
                 .OfType<VariableDeclaratorSyntax>()
-                .FirstOrDefault(v => v.Identifier.ValueText == name);
+                .FirstOrDefault(v => v.Identifier.ValueText == name && !v.Ancestors().OfType<LocalFunctionStatementSyntax>().Any());
 
             if (decl != null)
             {

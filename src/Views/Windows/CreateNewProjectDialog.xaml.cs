@@ -33,7 +33,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
 
         private void SelectFolder_Click(object sender, RoutedEventArgs e)
         {
-            var dialog = new CommonOpenFileDialog
+            using var dialog = new CommonOpenFileDialog
             {
                 IsFolderPicker = true,
                 Title = "Select Folder"

@@ -38,7 +38,9 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
 
             BeginAnimation(OpacityProperty, new DoubleAnimation { From = 0.8, To = 0, Duration = TimeSpan.FromSeconds(time) }, OnAnimationCompleted);
 
-            owner.LocationChanged += (_, _) => AdjustPos();
+            EventHandler onOwnerMoved = (_, _) => AdjustPos();
+            owner.LocationChanged += onOwnerMoved;
+            Closed += (_, _) => owner.LocationChanged -= onOwnerMoved;
 
             Show();
         }
