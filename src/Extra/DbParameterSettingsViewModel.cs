@@ -4,9 +4,9 @@ using Reactive.Bindings;
 
 namespace Codeer.LowCode.Blazor.Designer.Extra
 {
-	internal class DbParameterSettingsViewMode
+	internal class DbParameterSettingsViewModel
 	{
-		private readonly Func<IEnumerable<DbParameterSettingsViewMode>> _getAllParameters;
+		private readonly Func<IEnumerable<DbParameterSettingsViewModel>> _getAllParameters;
 
 		public DbParameterSetting Model { get; }
 		public ReactiveProperty<string> Name { get; }
@@ -17,7 +17,7 @@ namespace Codeer.LowCode.Blazor.Designer.Extra
 		public ReactiveProperty<string> SampleValue { get; }
 		public bool IsEnabled { get; set; } = true;
 
-		public DbParameterSettingsViewMode(DbParameterSetting dbParameterSetting, Func<IEnumerable<DbParameterSettingsViewMode>> getAllParameters)
+		public DbParameterSettingsViewModel(DbParameterSetting dbParameterSetting, Func<IEnumerable<DbParameterSettingsViewModel>> getAllParameters)
 		{
 			_getAllParameters = getAllParameters;
 			Model = dbParameterSetting;

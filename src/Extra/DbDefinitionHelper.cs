@@ -3,7 +3,7 @@ using Codeer.LowCode.Blazor.SystemSettings;
 
 namespace Codeer.LowCode.Blazor.Designer.Extra
 {
-	public static class DbDbDefinitionHelper
+	public static class DbDefinitionHelper
 	{
 		/// <summary>
 		/// 変換
