@@ -117,7 +117,7 @@ namespace Codeer.LowCode.Blazor.Designer
                 {
                     SolutionTreeItemType.Settings => !string.IsNullOrEmpty(Vm.CurrentFilePath),
                     SolutionTreeItemType.PageFrame => Vm.DesignData.PageFrames.Find(name) != null,
-                    SolutionTreeItemType.Module or SolutionTreeItemType.Script => Vm.GetModuleAsync(name) != null,
+                    SolutionTreeItemType.Module or SolutionTreeItemType.Script => Vm.GetModule(name) != null,
                     _ => false,
                 };
                 if (!exists) return null;
@@ -241,15 +241,15 @@ namespace Codeer.LowCode.Blazor.Designer
             {
                 case ModuleDesignTab.Detail:
                     editor.SetActiveTab(ModuleWindowType.ModuleLayout);
-                    if (Vm.GetModuleAsync(module)?.DetailLayouts.ContainsKey(layout) == true) SetActiveDetailLayout(module, layout);
+                    if (Vm.GetModule(module)?.DetailLayouts.ContainsKey(layout) == true) SetActiveDetailLayout(module, layout);
                     break;
                 case ModuleDesignTab.List:
                     editor.SetActiveTab(ModuleWindowType.ListLayout);
-                    if (Vm.GetModuleAsync(module)?.ListLayouts.ContainsKey(layout) == true) SetActiveListLayout(module, layout);
+                    if (Vm.GetModule(module)?.ListLayouts.ContainsKey(layout) == true) SetActiveListLayout(module, layout);
                     break;
                 case ModuleDesignTab.Search:
                     editor.SetActiveTab(ModuleWindowType.SearchLayout);
-                    if (Vm.GetModuleAsync(module)?.SearchLayouts.ContainsKey(layout) == true) SetActiveSearchLayout(module, layout);
+                    if (Vm.GetModule(module)?.SearchLayouts.ContainsKey(layout) == true) SetActiveSearchLayout(module, layout);
                     break;
                 default:
                     editor.SetActiveTab(ModuleWindowType.OverallSettings);
@@ -257,20 +257,20 @@ namespace Codeer.LowCode.Blazor.Designer
             }
         }
 
-        public string? GetActiveDetailLayoutName(string module) => GetActiveLayoutName(_activeDetailLayouts, module, Vm.GetModuleAsync(module)?.DetailLayouts);
+        public string? GetActiveDetailLayoutName(string module) => GetActiveLayoutName(_activeDetailLayouts, module, Vm.GetModule(module)?.DetailLayouts);
 
-        public string? GetActiveListLayoutName(string module) => GetActiveLayoutName(_activeListLayouts, module, Vm.GetModuleAsync(module)?.ListLayouts);
+        public string? GetActiveListLayoutName(string module) => GetActiveLayoutName(_activeListLayouts, module, Vm.GetModule(module)?.ListLayouts);
 
-        public string? GetActiveSearchLayoutName(string module) => GetActiveLayoutName(_activeSearchLayouts, module, Vm.GetModuleAsync(module)?.SearchLayouts);
+        public string? GetActiveSearchLayoutName(string module) => GetActiveLayoutName(_activeSearchLayouts, module, Vm.GetModule(module)?.SearchLayouts);
 
         public DetailLayoutDesign? GetActiveDetailLayout(string module)
-            => GetActiveDetailLayoutName(module) is { } name ? Vm.GetModuleAsync(module)?.DetailLayouts.GetValueOrDefault(name) : null;
+            => GetActiveDetailLayoutName(module) is { } name ? Vm.GetModule(module)?.DetailLayouts.GetValueOrDefault(name) : null;
 
         public ListLayoutDesign? GetActiveListLayout(string module)
-            => GetActiveListLayoutName(module) is { } name ? Vm.GetModuleAsync(module)?.ListLayouts.GetValueOrDefault(name) : null;
+            => GetActiveListLayoutName(module) is { } name ? Vm.GetModule(module)?.ListLayouts.GetValueOrDefault(name) : null;
 
         public SearchLayoutDesign? GetActiveSearchLayout(string module)
-            => GetActiveSearchLayoutName(module) is { } name ? Vm.GetModuleAsync(module)?.SearchLayouts.GetValueOrDefault(name) : null;
+            => GetActiveSearchLayoutName(module) is { } name ? Vm.GetModule(module)?.SearchLayouts.GetValueOrDefault(name) : null;
 
         public void SetActiveDetailLayout(string module, string layout)
         {
@@ -295,7 +295,7 @@ namespace Codeer.LowCode.Blazor.Designer
         /// </summary>
         public FieldClipboardData? CreateFieldFromClipboard(string moduleName)
         {
-            var design = Vm.GetModuleAsync(moduleName);
+            var design = Vm.GetModule(moduleName);
             var data = FieldClipboardData.GetFromClipboard();
             if (design == null || data?.FieldDesign is not { } field) return null;
 

@@ -54,7 +54,7 @@ namespace Codeer.LowCode.Blazor.Designer.PropertyItems
             VariableCandidates = ModuleName.StartWith(searchConditions.ModuleName)
                 .Select(name =>
                 {
-                    var design = Parent.Designer.GetModuleAsync(name);
+                    var design = Parent.Designer.GetModule(name);
                     if (design == null) return [];
 
                     return design.Fields.SelectMany(field => field.GetSearchVariables());

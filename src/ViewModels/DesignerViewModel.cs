@@ -56,16 +56,16 @@ public class DesignerViewModel
         _savedJson = JsonConverterEx.SerializeObject(DesignData);
     }
 
-    public ModuleDesign? GetModuleAsync(string name) => DesignData.Modules.Find(name);
+    public ModuleDesign? GetModule(string name) => DesignData.Modules.Find(name);
 
-    public IEnumerable<ModuleDesign> GetModulesAsync() => DesignData.Modules.Raw();
+    public IEnumerable<ModuleDesign> GetModules() => DesignData.Modules.Raw();
 
-    public DesignCollection<PageFrameDesign> GetPageFrameDesignsAsync() => DesignData.PageFrames;
+    public DesignCollection<PageFrameDesign> GetPageFrameDesigns() => DesignData.PageFrames;
 
     /// <summary>
     /// ファイルストレージ名(ランタイムの代替には設定が無いので空)
     /// </summary>
-    public IEnumerable<string> GetFileStoragesAsync() => [];
+    public IEnumerable<string> GetFileStorages() => [];
 
     /// <summary>
     /// モジュールのフィールドが使っているDBの列
@@ -73,9 +73,9 @@ public class DesignerViewModel
     public IEnumerable<string> GetDbColumns(ModuleDesign design)
         => design.Fields.OfType<ValueFieldDesignBase>().Select(f => f.DbColumn).Where(c => !string.IsNullOrEmpty(c)).Distinct();
 
-    public AppSettingsDesign? GetApplicationSettingsAsync() => DesignData.AppSettings;
+    public AppSettingsDesign? GetApplicationSettings() => DesignData.AppSettings;
 
-    public void SetApplicationSettingsAsync(AppSettingsDesign settings) => DesignData.AppSettings = settings;
+    public void SetApplicationSettings(AppSettingsDesign settings) => DesignData.AppSettings = settings;
 
     /// <summary>
     /// リソースのパス(Resourcesフォルダからの相対パス、"/"区切り)
@@ -103,7 +103,7 @@ public class DesignerViewModel
     public FieldDesignBase? FindField(string module, string fieldName)
     {
         var name = new FieldName(fieldName);
-        var field = GetModuleAsync(module)?.Fields.FirstOrDefault(f => f.Name == name.Root);
+        var field = GetModule(module)?.Fields.FirstOrDefault(f => f.Name == name.Root);
         if (!name.IsLink) return field;
         return field is LinkFieldDesign link ? FindField(link.SearchCondition.ModuleName, fieldName[(name.Root.Length + 1)..]) : null;
     }

@@ -64,7 +64,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
 
         private IEnumerable<string> GetVariables()
         {
-            var appSettings = _parent.Designer.GetApplicationSettingsAsync();
+            var appSettings = _parent.Designer.GetApplicationSettings();
             var m = _parent.Designer.DesignData.Modules.FirstOrDefault(e => e.Name == appSettings?.CurrentUserModuleDesignName);
             var list = m?.Fields.SelectMany(e => e.GetSearchVariables()).Select(e => "CurrentUser." + e).ToList();
             list ??= [];
@@ -76,7 +76,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
         {
             get
             {
-                var m = _parent.Designer.GetModuleAsync(_moduleName);
+                var m = _parent.Designer.GetModule(_moduleName);
                 if (m == null) return null;
                 return m.Fields
                     .Where(e => e.IsSearchTargetField())

@@ -41,7 +41,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
         }
 
         public IEnumerable<string> SearchTargetCandidates
-            => _parent.Designer.GetModuleAsync(_moduleName)?.Fields.Where(e => e.IsSearchTargetField()).Select(e => e.Name) ?? [];
+            => _parent.Designer.GetModule(_moduleName)?.Fields.Where(e => e.IsSearchTargetField()).Select(e => e.Name) ?? [];
 
         public FieldDesignBase FieldDesign => _parent.Designer.FindField(_moduleName, SearchTargetField.Value)!;
 
@@ -49,7 +49,7 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
         {
             get
             {
-                var appSettings = _parent.Designer.GetApplicationSettingsAsync();
+                var appSettings = _parent.Designer.GetApplicationSettings();
                 var m = _parent.Designer.DesignData.Modules.FirstOrDefault(e => e.Name == appSettings?.CurrentUserModuleDesignName);
                 var list = m?.Fields.SelectMany(e => e.GetSearchVariables()).Select(e => "CurrentUser." + e).ToList() ?? [];
                 list.AddRange(_parent.Design.Fields.SelectMany(e => e.GetSearchVariables()));

@@ -30,8 +30,8 @@ namespace Codeer.LowCode.Blazor.Designer.Pages.AppSettings
         public AppSettingsDesignerViewModel()
         {
             var designer = DesignerApp.ServiceProvider.GetRequiredService<DesignerViewModel>();
-            var settings = designer.GetApplicationSettingsAsync() ?? new AppSettingsDesign();
-            Modules = designer.GetModulesAsync().Select(e => e.Name).Where(e => !SystemFieldNames.IsSystemModuleName(e)).ToList();
+            var settings = designer.GetApplicationSettings() ?? new AppSettingsDesign();
+            Modules = designer.GetModules().Select(e => e.Name).Where(e => !SystemFieldNames.IsSystemModuleName(e)).ToList();
 
             CurrentUserModuleDesignName = Bind(settings.CurrentUserModuleDesignName, v => settings.CurrentUserModuleDesignName = v ?? string.Empty);
             FontFamily = Bind(settings.FontFamily, v => settings.FontFamily = v ?? string.Empty);

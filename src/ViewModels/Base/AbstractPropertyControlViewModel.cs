@@ -27,13 +27,13 @@ internal abstract class AbstractPropertyControlViewModel
 
     public virtual IEnumerable<string> DatabaseColumns => Designer.GetDbColumns(Design);
 
-    public virtual IEnumerable<string> Modules => Designer.GetModulesAsync()
+    public virtual IEnumerable<string> Modules => Designer.GetModules()
         .Where(m => !SystemFieldNames.IsSystemModuleName(m.Name)).Select(module => module.Name);
 
     public virtual IEnumerable<string> PageFrames =>
-        Designer.GetPageFrameDesignsAsync().Raw().ToList().Select(pageFrame => pageFrame.Name);
+        Designer.GetPageFrameDesigns().Raw().ToList().Select(pageFrame => pageFrame.Name);
 
-    public virtual IEnumerable<string> FileStorages => Designer.GetFileStoragesAsync();
+    public virtual IEnumerable<string> FileStorages => Designer.GetFileStorages();
 
     public virtual void UpdateState()
     {

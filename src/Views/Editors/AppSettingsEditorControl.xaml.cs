@@ -37,11 +37,11 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         public AppSettingsUndoManager() => Init();
 
-        protected override Repository.Design.AppSettingsDesign CreateContext(IUndoContext a) => Blazor.Json.JsonConverterEx.JsonClone(Designer.GetApplicationSettingsAsync());
+        protected override Repository.Design.AppSettingsDesign CreateContext(IUndoContext a) => Blazor.Json.JsonConverterEx.JsonClone(Designer.GetApplicationSettings());
 
         protected override void UpdateCore(Repository.Design.AppSettingsDesign a)
         {
-            Designer.SetApplicationSettingsAsync(Blazor.Json.JsonConverterEx.JsonClone(Peek()));
+            Designer.SetApplicationSettings(Blazor.Json.JsonConverterEx.JsonClone(Peek()));
             MainControlManager.UpdateDocumentState();
             MainControlManager.Property.Update();
             OnExecute?.Invoke(this, EventArgs.Empty);

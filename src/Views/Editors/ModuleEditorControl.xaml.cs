@@ -68,7 +68,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         /// </summary>
         public void Update()
         {
-            var design = _viewModel.GetModuleAsync(ModuleName);
+            var design = _viewModel.GetModule(ModuleName);
             if (design == null) return;
 
             _updating = true;
@@ -155,7 +155,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         private void AddField_Click(object sender, RoutedEventArgs e)
         {
-            var design = _viewModel.GetModuleAsync(ModuleName);
+            var design = _viewModel.GetModule(ModuleName);
             if (design == null || _fieldKinds.SelectedIndex < 0) return;
 
             var type = _fieldTypes[_fieldKinds.SelectedIndex];
@@ -170,7 +170,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         private void DeleteField_Click(object sender, RoutedEventArgs e)
         {
-            var design = _viewModel.GetModuleAsync(ModuleName);
+            var design = _viewModel.GetModule(ModuleName);
             if (design == null || _fields.SelectedItem is not FieldItem item) return;
             design.Fields.RemoveAll(f => f.Name == item.Name);
             ProcessUndo(nameof(ModuleDesign.Fields));

@@ -41,7 +41,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         protected override ModuleUndoContext CreateContext(IUndoContext context)
         {
-            var raw = Designer.GetModuleAsync(ModuleName);
+            var raw = Designer.GetModule(ModuleName);
             var newModuleUndoContext = new ModuleUndoContext()
             {
                 ModuleDesign = JsonConverterEx.JsonClone(raw),
@@ -69,7 +69,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         protected override void UpdateCore(ModuleUndoContext prevContext)
         {
-            var newValue = Designer.GetModuleAsync(ModuleName);
+            var newValue = Designer.GetModule(ModuleName);
             var prev = JsonConverterEx.JsonClone(Peek().ModuleDesign);
             foreach (var info in newValue.GetType().GetProperties().Where(e => e.CanWrite))
             {

@@ -160,7 +160,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
                 var member = strs[1];
 
                 var vm = mainControlManager.Vm;
-                var moduleDesign = vm.GetModuleAsync(designCheckInfo.Location.Module);
+                var moduleDesign = vm.GetModule(designCheckInfo.Location.Module);
                 var appSettings = vm.DesignData.AppSettings;
                 var defaultModuleName = property == "" ? appSettings.CurrentUserModuleDesignName : moduleDesign.Name;
                 await Dispatcher.BeginInvoke(() =>
@@ -217,7 +217,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
 
             var mainControlManager = DesignerApp.ServiceProvider.GetService<MainControlManager>();
 
-            var moduleDesign = mainControlManager?.Vm?.GetModuleAsync(designCheckInfo.Location.Module);
+            var moduleDesign = mainControlManager?.Vm?.GetModule(designCheckInfo.Location.Module);
             object? layoutDesign = designCheckInfo.Location.LayoutType switch
             {
                 ModuleLayoutType.DetailLayout => moduleDesign?.DetailLayouts.GetValueOrDefault(designCheckInfo.Location

@@ -168,7 +168,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
                 return;
             }
             if (_moduleName == null) return;
-            if (Main.Vm?.GetModuleAsync(_moduleName) is not { } design)
+            if (Main.Vm?.GetModule(_moduleName) is not { } design)
             {
                 Clear();
                 return;
@@ -232,7 +232,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
         private void Show()
         {
             var main = Main;
-            if (main.Vm is not { } designer || _moduleName == null || designer.GetModuleAsync(_moduleName) is not { } design || _selection.Count == 0)
+            if (main.Vm is not { } designer || _moduleName == null || designer.GetModule(_moduleName) is not { } design || _selection.Count == 0)
             {
                 Clear();
                 return;
@@ -288,7 +288,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
         private bool IsAttached()
         {
             if (_moduleName == null) return true;
-            if (Main.Vm?.GetModuleAsync(_moduleName) is not { } design) return false;
+            if (Main.Vm?.GetModule(_moduleName) is not { } design) return false;
             return _selection.All(e => e is FieldDesignBase field
                 ? design.Fields.Contains(field)
                 : _root == null || DocumentOutlineVisitor.GetDocumentOutline(design, _root, e).Count > 0);
@@ -328,7 +328,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             => ViewModel?.DocumentOutline.OfType<ColumnTreeItemViewModel>().DescendantsAll(e => e.Children) ?? [];
 
         private static FieldDesignBase? FindField(string? module, string fieldName)
-            => module == null ? null : Main.Vm?.GetModuleAsync(module)?.Fields.FirstOrDefault(e => e.Name == fieldName);
+            => module == null ? null : Main.Vm?.GetModule(module)?.Fields.FirstOrDefault(e => e.Name == fieldName);
 
         private static object? GetRoot(string module, ModuleWindowType type) => type switch
         {

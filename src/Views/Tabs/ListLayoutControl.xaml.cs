@@ -122,7 +122,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
         public List<FieldDesignBase> GetFieldDesigns()
         {
             _ = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
-            return _viewModel.GetModuleAsync(_name)?.Fields ?? [];
+            return _viewModel.GetModule(_name)?.Fields ?? [];
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
                 throw new InvalidOperationException("OverallSettings is not supported.");
             }
 
-            var design = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Vm.GetModuleAsync(moduleName);
+            var design = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Vm.GetModule(moduleName);
             var root = GetRoot(moduleName, moduleWindowType);
 
             var documentOutline = DocumentOutlineVisitor.GetDocumentOutline(design, root, sourceObject);
@@ -289,7 +289,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
         /// <returns>入力欄オブジェクトの場所を表すLayoutLocation</returns>
         private static LayoutLocation CreateOverallSettingsLocation(PropertyItemBase that)
         {
-            var design = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Vm.GetModuleAsync(that.Parent.ModuleName);
+            var design = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Vm.GetModule(that.Parent.ModuleName);
 
             var fieldName = (that.Parent.SourceObject as FieldDesignBase)?.Name;
 

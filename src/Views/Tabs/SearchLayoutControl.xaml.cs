@@ -121,7 +121,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
         public List<FieldDesignBase> GetFieldDesigns()
         {
             var manager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
-            return _viewModel.GetModuleAsync(_name)?.Fields ?? new();
+            return _viewModel.GetModule(_name)?.Fields ?? new();
         }
 
         public void Update()

@@ -84,7 +84,7 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            var module = MainControlManager.Vm?.GetModuleAsync(ModuleName);
+            var module = MainControlManager.Vm?.GetModule(ModuleName);
             if (module == null) return;
             if (_data == null || _dataDesign != module) (_data, _dataDesign) = (new Module(module), module);
 

@@ -62,7 +62,7 @@ namespace Codeer.LowCode.Blazor.Designer.Components
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            var module = (ViewModel ?? MainControlManager.Vm)?.GetModuleAsync(ModuleName);
+            var module = (ViewModel ?? MainControlManager.Vm)?.GetModule(ModuleName);
             if (module == null) return;
             LayoutRootDesignerBase.BuildLayoutSelector(builder, 0, this, module.ListLayouts.Keys, MainControlManager.GetActiveListLayoutName(ModuleName), SelectLayout);
             if (ActiveLayout is not ListLayoutDesign layout) return;
