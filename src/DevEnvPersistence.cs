@@ -8,7 +8,7 @@ namespace Codeer.LowCode.Blazor.Designer
     {
         static string GetDevEnvPersistFolder()
         {
-            var current = ServiceProviderServiceExtensions.GetRequiredService<MainControlManager>(DesignerApp.ServiceProvider).Vm;
+            var current = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>().Vm;
             var path = current?.CurrentFileDirectory;
             if (string.IsNullOrEmpty(path)) return null;
 

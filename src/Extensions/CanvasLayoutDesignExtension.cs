@@ -4,7 +4,7 @@ namespace Codeer.LowCode.Blazor.Designer.Extensions
 {
 	internal static class CanvasLayoutDesignExtension
 	{
-		internal static GridRow GetPsuedoRow(this CanvasLayoutDesign design)
+		internal static GridRow GetPseudoRow(this CanvasLayoutDesign design)
 		{
 			return new RowProxy(design);
 		}

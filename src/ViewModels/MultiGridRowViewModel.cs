@@ -34,7 +34,7 @@ internal class MultiGridRowViewModel : Base.AbstractPropertyControlViewModel
             BorderEach(row, Borders.Factory.None());
         }
 
-        MainControlManagerExtension.UpdateState(MainControlManager, Design.Name);
+        MainControlManager.UpdateState(Design.Name);
         DesignerApp.ActiveUndoManager?.Process();
     }
 
@@ -45,7 +45,7 @@ internal class MultiGridRowViewModel : Base.AbstractPropertyControlViewModel
             BorderEach(row, Borders.Factory.Bottom(DesignerApp.CurrentBorderThickness));
         }
 
-        MainControlManagerExtension.UpdateState(MainControlManager, Design.Name);
+        MainControlManager.UpdateState(Design.Name);
         DesignerApp.ActiveUndoManager?.Process();
     }
 
@@ -85,7 +85,7 @@ internal class MultiGridRowViewModel : Base.AbstractPropertyControlViewModel
             }
         }
 
-        MainControlManagerExtension.UpdateState(MainControlManager, Design.Name);
+        MainControlManager.UpdateState(Design.Name);
         DesignerApp.ActiveUndoManager?.Process();
     }
 
@@ -110,7 +110,7 @@ internal class MultiGridRowViewModel : Base.AbstractPropertyControlViewModel
             }
         }
 
-        MainControlManagerExtension.UpdateState(MainControlManager, Design.Name);
+        MainControlManager.UpdateState(Design.Name);
         DesignerApp.ActiveUndoManager?.Process();
     }
 

@@ -33,7 +33,7 @@ internal class TabLayoutDesignViewModel : Base.AbstractPropertyControlViewModel
         }
 
         column.Layout = null;
-        MainControlManagerExtension.UpdateState(MainControlManager, Design.Name);
+        MainControlManager.UpdateState(Design.Name);
         MainControlManager.Property?.Reset();
         DesignerApp.ActiveUndoManager?.Process();
     }

@@ -44,7 +44,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
                 { "ProcessUndoStack", new Action(_undoManager.Process) }
             };
             _blazorWebViewElement.InstallExtraScripts();
-            Loaded += ModuleDesignerControl_Loaded;
+            Loaded += PageFrameEditorControl_Loaded;
         }
 
         public void SetPageFrameName(string name)
@@ -53,7 +53,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             _undoManager.ChangeFrameName(name);
         }
 
-        private void ModuleDesignerControl_Loaded(object sender, RoutedEventArgs e)
+        private void PageFrameEditorControl_Loaded(object sender, RoutedEventArgs e)
         {
             var manager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
             _blazorWebViewElement.WebView.GotFocus += (_, _) =>

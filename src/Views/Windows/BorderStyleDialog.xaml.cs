@@ -42,8 +42,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
                 Color = System.Windows.Media.Color.FromRgb((byte)color.Item1, (byte)color.Item2, (byte)color.Item3),
             };
             if (!dialog.ShowDialog().GetValueOrDefault()) return;
-            var s = Colors.ColorToHex(ToColor(dialog.Color));
-            CurrentBorderColor.Value = s;
+            CurrentBorderColor.Value = Colors.ColorToHex(ToRgb(dialog.Color));
         }
 
         public static void CreateDialog()
@@ -56,7 +55,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Windows
             dialog.ShowDialog();
         }
 
-        internal static (int, int, int) ToColor(System.Windows.Media.Color color)
+        internal static (int, int, int) ToRgb(System.Windows.Media.Color color)
             => (color.R, color.G, color.B);
     }
 }
