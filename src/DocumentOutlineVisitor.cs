@@ -162,19 +162,19 @@ namespace Codeer.LowCode.Blazor.Designer
             }
             else if (canvases?.All(e => e is GridColumn) == true)
             {
-                var newCanvases = outlinesCommonParent.ElementAtOrDefault(1)?.OfType<GridColumn>().ToList();
-                if (newCanvases?.Count > 0)
+                var columns = outlinesCommonParent.ElementAtOrDefault(1)?.OfType<GridColumn>().ToList();
+                if (columns?.Count > 0)
                 {
                     var newTarget = new MultiFieldItem(targetObject.MainControlManager);
-                    newTarget.AddRange(newCanvases.Distinct().ToArray());
+                    newTarget.AddRange(columns.Distinct().ToArray());
                     list.Add(newTarget);
                 }
 
-                var grids = outlinesCommonParent.ElementAtOrDefault(2)?.OfType<GridRow>().ToList();
-                if (grids?.Count > 0)
+                var rows = outlinesCommonParent.ElementAtOrDefault(2)?.OfType<GridRow>().ToList();
+                if (rows?.Count > 0)
                 {
                     var newTarget = new MultiFieldItem(targetObject.MainControlManager);
-                    newTarget.AddRange(grids.Distinct().ToArray());
+                    newTarget.AddRange(rows.Distinct().ToArray());
                     list.Add(newTarget);
                 }
             }

@@ -40,9 +40,9 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
 
             if (propertyInfo.PropertyType == typeof(ModuleMatchCondition))
             {
-                List<PropertyItemBase> moduleMatchConditonItems = new List<PropertyItemBase>()
+                List<PropertyItemBase> moduleMatchConditionItems = new List<PropertyItemBase>()
                 { new ModuleMatchConditionPropertyItem(this, design, propertyInfo, moduleName)};
-                multiGenreProperties.Add(KeyValuePair.Create(Resources.AppConfig_AppAccess, moduleMatchConditonItems));
+                multiGenreProperties.Add(KeyValuePair.Create(Resources.AppConfig_AppAccess, moduleMatchConditionItems));
             }
 
             PropertyItems.Value = multiGenreProperties;

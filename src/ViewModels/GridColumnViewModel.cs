@@ -144,11 +144,11 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
             else
             {
                 //フィールドからレイアウト作成
-                FieldClipboardData? dataList = MainControlManager.CreateFieldFromClipboard(ModuleName);
-                if (dataList?.FieldDesign == null) return;
-                _gridColumn.Layout = dataList.FieldLayout ??
-                    new FieldLayoutDesign(dataList.FieldDesign.Name);
-                MainControlManager.Property!.SetFieldProperty(ModuleName, dataList.FieldDesign.Name, ModuleWindowType);
+                FieldClipboardData? clip = MainControlManager.CreateFieldFromClipboard(ModuleName);
+                if (clip?.FieldDesign == null) return;
+                _gridColumn.Layout = clip.FieldLayout ??
+                    new FieldLayoutDesign(clip.FieldDesign.Name);
+                MainControlManager.Property!.SetFieldProperty(ModuleName, clip.FieldDesign.Name, ModuleWindowType);
             }
 
             DesignerApp.ActiveUndoManager?.Process();

@@ -37,9 +37,9 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         public AppSettingsUndoManager() => Init();
 
-        protected override Repository.Design.AppSettingsDesign CreateContext(IUndoContext a) => Blazor.Json.JsonConverterEx.JsonClone(Designer.GetApplicationSettings());
+        protected override Repository.Design.AppSettingsDesign CreateContext(IUndoContext context) => Blazor.Json.JsonConverterEx.JsonClone(Designer.GetApplicationSettings());
 
-        protected override void UpdateCore(Repository.Design.AppSettingsDesign a)
+        protected override void UpdateCore(Repository.Design.AppSettingsDesign prevContext)
         {
             Designer.SetApplicationSettings(Blazor.Json.JsonConverterEx.JsonClone(Peek()));
             MainControlManager.UpdateDocumentState();

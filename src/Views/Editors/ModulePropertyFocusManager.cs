@@ -49,8 +49,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             {
                 var tag = element.Tag as string;
                 if (tag != null && tag == name) return element;
-                var gg = FindElementFromTag(GetVisualChildren(element), name);
-                if (gg != null) return gg;
+                var found = FindElementFromTag(GetVisualChildren(element), name);
+                if (found != null) return found;
             }
             return null;
         }

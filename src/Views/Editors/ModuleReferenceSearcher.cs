@@ -117,22 +117,22 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         {
             foreach (KeyValuePair<string, string> kv in _designData.Scripts)
             {
-                string scriptFieldName = kv.Key;
+                string scriptModuleName = kv.Key;
                 string code = kv.Value;
 
                 if (string.IsNullOrWhiteSpace(code)) continue;
-                if (SystemFieldNames.IsSystemModuleName(scriptFieldName)) continue;
+                if (SystemFieldNames.IsSystemModuleName(scriptModuleName)) continue;
 
                 SyntaxTree tree = CSharpSyntaxTree.ParseText(code);
                 foreach (SyntaxToken token in tree.GetRoot().DescendantTokens().Where(t => t.IsKind(SyntaxKind.IdentifierToken) && string.Equals(t.ValueText, targetModuleName, StringComparison.Ordinal)))
                 {
-                    ScriptReferenceInfo reference = ScriptDefinitionNavigator.AnalyzeReference(scriptFieldName, code, token.SpanStart);
+                    ScriptReferenceInfo reference = ScriptDefinitionNavigator.AnalyzeReference(scriptModuleName, code, token.SpanStart);
                     if (reference is not null && reference.Kind == ScriptSymbolKind.ModuleType && string.Equals(reference.Name, targetModuleName, StringComparison.Ordinal))
                     {
                         string contextText = token.Parent?.AncestorsAndSelf(true).OfType<ObjectCreationExpressionSyntax>().FirstOrDefault()?.ToString()
                             ?? token.ValueText;
                         FileLinePositionSpan lineSpan = token.GetLocation().GetLineSpan();
-                        yield return ReferenceResult.ForScript(targetModuleName, scriptFieldName, lineSpan.StartLinePosition.Line, lineSpan.StartLinePosition.Character, contextText);
+                        yield return ReferenceResult.ForScript(targetModuleName, scriptModuleName, lineSpan.StartLinePosition.Line, lineSpan.StartLinePosition.Character, contextText);
                         continue;
                     }
 
@@ -142,7 +142,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
                             ?? token.Parent?.AncestorsAndSelf(true).OfType<GenericNameSyntax>().FirstOrDefault()?.ToString()
                             ?? token.ValueText;
                         FileLinePositionSpan lineSpan = token.GetLocation().GetLineSpan();
-                        yield return ReferenceResult.ForScript(targetModuleName, scriptFieldName, lineSpan.StartLinePosition.Line, lineSpan.StartLinePosition.Character, contextText);
+                        yield return ReferenceResult.ForScript(targetModuleName, scriptModuleName, lineSpan.StartLinePosition.Line, lineSpan.StartLinePosition.Character, contextText);
                         continue;
                     }
 
@@ -161,7 +161,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
                     yield return ReferenceResult.ForScript(
                         targetModuleName,
-                        scriptFieldName,
+                        scriptModuleName,
                         lineSpan2.StartLinePosition.Line,
                         lineSpan2.StartLinePosition.Character,
                         context);

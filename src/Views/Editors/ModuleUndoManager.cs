@@ -69,11 +69,11 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
 
         protected override void UpdateCore(ModuleUndoContext prevContext)
         {
-            var newValue = Designer.GetModule(ModuleName);
+            var current = Designer.GetModule(ModuleName);
             var prev = JsonConverterEx.JsonClone(Peek().ModuleDesign);
-            foreach (var info in newValue.GetType().GetProperties().Where(e => e.CanWrite))
+            foreach (var info in current.GetType().GetProperties().Where(e => e.CanWrite))
             {
-                info.SetValue(newValue, info.GetValue(prev));
+                info.SetValue(current, info.GetValue(prev));
             }
             MainControlManager.UpdateModule(ModuleName);
             MainControlManager.Property.Update();
@@ -118,8 +118,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             }
             Dispatcher.CurrentDispatcher.BeginInvoke(() =>
             {
-                var state = MainControlManager.GetDocuments<ModuleEditorControl>().FirstOrDefault(editor => editor.ModuleName == ModuleName);
-                state?.SetFocus();
+                var moduleEditor = MainControlManager.GetDocuments<ModuleEditorControl>().FirstOrDefault(editor => editor.ModuleName == ModuleName);
+                moduleEditor?.SetFocus();
             }, DispatcherPriority.ApplicationIdle);
         }
 

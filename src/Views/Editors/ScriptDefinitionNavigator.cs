@@ -273,7 +273,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             var localFunc = token.Parent?.AncestorsAndSelf().OfType<LocalFunctionStatementSyntax>().FirstOrDefault();
 
             // 1) ローカル変数
-            var localScope = (localFunc ?? (SyntaxNode)root);
+            var localScope = localFunc ?? root;
             VariableDeclaratorSyntax localDecl = localScope.DescendantNodes()
                 .OfType<VariableDeclaratorSyntax>()
                 .Where(v => v.Identifier.ValueText == name && v.SpanStart <= usagePos)
@@ -479,7 +479,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
         /// <summary>
         /// 0始まりの行／列を1始まりに変換し、AvalonEditの指定位置へ遷移する。
         /// </summary>
-        public static void SelectLineColumn(TextEditor _editor, int line, int column)
+        public static void SelectLineColumn(TextEditor editor, int line, int column)
         {
             // AvalonEditの行番号・カラム番号は1始まりのため、外部からの0始まりの値を変換する。
             line++;
@@ -487,10 +487,10 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Editors
             if (line < 1) line = 1;
             if (column < 1) column = 1;
 
-            int caretOffset = _editor.Document.GetOffset(line, column);
-            _editor.Focus();
-            _editor.ScrollTo(line, column);
-            _editor.Select(caretOffset, 0);
+            int caretOffset = editor.Document.GetOffset(line, column);
+            editor.Focus();
+            editor.ScrollTo(line, column);
+            editor.Select(caretOffset, 0);
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             {
                 builder.OpenElement(3, "p");
                 builder.AddAttribute(4, "class", "expander-heading pb-2 mb-0");
-                builder.AddAttribute(5, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty((object)Design)));
+                builder.AddAttribute(5, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty(Design)));
                 builder.AddEventStopPropagationAttribute(6, "onclick", true);
                 builder.AddAttribute(7, ScopeId);
                 builder.AddMarkupContent(8, $"<i class=\"bi bi-caret-down-fill\" {ScopeId}></i>\r\n      ");
@@ -107,7 +107,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             builder.OpenElement(10, "div");
             builder.AddAttribute(11, "class", GetGridClass() + " mb-0 bg");
             builder.AddAttribute(12, "data-is-dragging", DragDropContext.Dragging);
-            builder.AddAttribute(13, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty((object)Design)));
+            builder.AddAttribute(13, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty(Design)));
             builder.AddEventStopPropagationAttribute(14, "onclick", true);
             builder.AddAttribute(15, "data-is-active", IsActive(Design));
             builder.AddAttribute(16, "data-is-nested", IsNested);
@@ -138,7 +138,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             {
                 builder.OpenElement(29, "div");
                 builder.AddAttribute(30, "class", "row ms-0 me-0 " + StringExtension.Off("flex-nowrap", row.IsWrap));
-                builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty((object)row)));
+                builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OpenProperty(row)));
                 builder.AddEventStopPropagationAttribute(32, "onclick", true);
                 builder.AddAttribute(33, "data-is-active", IsActive(row));
                 builder.AddAttribute(34, "style", GetRowStyle(row));
@@ -175,8 +175,8 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
                     builder.AddAttribute(58, "ondragend", EventCallback.Factory.Create<DragEventArgs>(this, DragEnd));
                     builder.AddAttribute(59, "data-layoutElementType", layout?.GetType().Name);
                     builder.AddAttribute(60, "data-internal-name", field?.Name);
-                    builder.AddAttribute(61, "data-ha", (object)column.HorizontalAlignment);
-                    builder.AddAttribute(62, "data-va", (object)column.VerticalAlignment);
+                    builder.AddAttribute(61, "data-ha", column.HorizontalAlignment);
+                    builder.AddAttribute(62, "data-va", column.VerticalAlignment);
                     builder.AddAttribute(63, "data-border", GetColumnBorder(column));
                     builder.AddAttribute(64, ScopeId);
 
@@ -184,7 +184,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
                     {
                         builder.OpenComponent<GridLayoutDesigner>(65);
                         builder.AddComponentParameter(66, nameof(ViewType), ViewType);
-                        builder.AddComponentParameter(67, nameof(Design), (GridLayoutDesign)searchGrid);
+                        builder.AddComponentParameter(67, nameof(Design), searchGrid);
                         builder.AddComponentParameter(68, nameof(Data), Data);
                         builder.AddComponentParameter(69, nameof(OnChange), EventCallback.Factory.Create<GridLayoutDesign>(this, RaiseOnChange));
                         builder.AddComponentParameter(70, nameof(OnDragStart), OnDragStart);
@@ -336,22 +336,22 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             StateHasChanged();
         }
 
-        private void OpenProperty(object column)
+        private void OpenProperty(object item)
         {
             if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
             {
-                if (this.MainControlManager.Property?.IsSelected(column) == true)
+                if (this.MainControlManager.Property?.IsSelected(item) == true)
                 {
-                    MainControlManager.Property?.RemoveDocumentItem(CurrentModuleDesign?.Name, column, ViewType);
+                    MainControlManager.Property?.RemoveDocumentItem(CurrentModuleDesign?.Name, item, ViewType);
                 }
                 else
                 {
-                    MainControlManager.Property?.AppendDocumentItem(CurrentModuleDesign?.Name, column, ViewType);
+                    MainControlManager.Property?.AppendDocumentItem(CurrentModuleDesign?.Name, item, ViewType);
                 }
             }
             else
             {
-                MainControlManager.Property?.SetDocumentItem(CurrentModuleDesign?.Name, column, ViewType);
+                MainControlManager.Property?.SetDocumentItem(CurrentModuleDesign?.Name, item, ViewType);
             }
         }
 
@@ -518,14 +518,14 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
 
         void ProcessMovementUndo(object item, string propertyName)
         {
-            var windowName = ViewType switch
+            var layoutName = ViewType switch
             {
                 ModuleWindowType.ModuleLayout => MainControlManager.GetActiveDetailLayoutName(CurrentModuleDesign.Name),
                 ModuleWindowType.SearchLayout => MainControlManager.GetActiveSearchLayoutName(CurrentModuleDesign.Name),
                 _ => throw new InvalidOperationException()
             };
 
-            DesignerApp.ActiveUndoManager?.Process(Editors.ModuleUndoManager.CreateDocumentItemUndoContext(CurrentModuleDesign.Name, ViewType, windowName, item, propertyName));
+            DesignerApp.ActiveUndoManager?.Process(Editors.ModuleUndoManager.CreateDocumentItemUndoContext(CurrentModuleDesign.Name, ViewType, layoutName, item, propertyName));
         }
 
         /// <summary>

@@ -61,14 +61,14 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
             return _tcs.Task;
         }
 
-        private void Close(bool obj)
+        private void Close(bool isOpen)
         {
-            if (!obj && _tcs != null)
+            if (!isOpen && _tcs != null)
             {
                 _tcs.SetResult(null);
                 _tcs = null;
             }
-            _isOpen = obj;
+            _isOpen = isOpen;
         }
 
         private void Cancel()

@@ -58,7 +58,7 @@ public class TabLayoutDesigner : ComponentBase
     /// The event called when drag starts..
     /// </summary>
     [Parameter]
-    public EventCallback<(GridRow Row, int StartY)> OnDragStart { get; set; }
+    public EventCallback<(GridRow row, int fieldIndex)> OnDragStart { get; set; }
 
     /// <summary>
     /// The event called at the end of drag..
@@ -70,7 +70,7 @@ public class TabLayoutDesigner : ComponentBase
     /// The event called when drag over.
     /// </summary>
     [Parameter]
-    public EventCallback<(GridRow Row, int EndY)> OnDragOver { get; set; }
+    public EventCallback<(GridRow row, int fieldIndex)> OnDragOver { get; set; }
 
     /// <summary>
     /// The events called when dropped.
@@ -153,9 +153,9 @@ public class TabLayoutDesigner : ComponentBase
             builder.AddComponentParameter(34, "Design", gridLayout);
             builder.AddComponentParameter(35, "Data", Data);
             builder.AddComponentParameter(36, "OnChange", EventCallback.Factory.Create<GridLayoutDesign>(this, RaiseOnChange));
-            builder.AddComponentParameter(37, "OnDragStart", EventCallback.Factory.Create<(GridRow Row, int StartY)>(this, OnDragStart));
+            builder.AddComponentParameter(37, "OnDragStart", EventCallback.Factory.Create<(GridRow row, int fieldIndex)>(this, OnDragStart));
             builder.AddComponentParameter(38, "OnDragEnd", EventCallback.Factory.Create(this, OnDragEnd));
-            builder.AddComponentParameter(39, "OnDragOver", EventCallback.Factory.Create<(GridRow Row, int EndY)>(this, OnDragOver));
+            builder.AddComponentParameter(39, "OnDragOver", EventCallback.Factory.Create<(GridRow row, int fieldIndex)>(this, OnDragOver));
             builder.AddComponentParameter(40, "OnDrop", EventCallback.Factory.Create(this, OnDrop));
             builder.AddComponentParameter(41, "IsNested", true);
             builder.CloseComponent();
@@ -179,7 +179,7 @@ public class TabLayoutDesigner : ComponentBase
     /// Property opening process.
     /// </summary>
     /// <param name="column">property source</param>
-    private void OpenProperty(object column) => MainControlManager.Property?.SetDocumentItem(CurrentModuleDesign?.Name, column, ViewType);
+    private void OpenProperty(object item) => MainControlManager.Property?.SetDocumentItem(CurrentModuleDesign?.Name, item, ViewType);
 
     /// <summary>
     /// Callback processing when a child element is updated.
