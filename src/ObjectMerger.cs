@@ -106,7 +106,6 @@ namespace Codeer.LowCode.Blazor.Designer
         {
             if (t == typeof(string))
             {
-                var ls = (string?)left;
                 var rs = (string?)right;
                 // 右が空なら左を優先、空でなければ右
                 if (string.IsNullOrEmpty(rs)) return left;

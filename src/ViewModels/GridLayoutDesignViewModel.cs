@@ -29,9 +29,9 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
 
             PropertyItems.Value = PropertyMapper.GeneratePropertiesUnsafe(this, _gridLayoutDesign);
             IsRoot = new ReactiveProperty<bool>(IsRootGrid(moduleInstance.ModuleDesign, gridLayoutDesign, _rootGrid));
-            AddRowCommand.Subscribe(new(AddRow));
+            AddRowCommand.Subscribe(AddRow);
             DeleteCommand = IsRoot.Select(b => !b).ToReactiveCommand(true);
-            DeleteCommand.Subscribe(new(Delete));
+            DeleteCommand.Subscribe(Delete);
         }
 
         public void AddRow()

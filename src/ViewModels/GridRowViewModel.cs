@@ -36,11 +36,11 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
 
             // 行がひとつだけの場合、削除できない
             DeleteCommand = new ReactiveProperty<bool>(GetParentGrid()?.Rows.Count > 1).ToReactiveCommand(true);
-            DeleteCommand.Subscribe(new(Delete));
-            InsertAboveCommand.Subscribe(new(InsertAbove));
-            InsertBelowCommand.Subscribe(new(InsertBelow));
-            MoveUpCommand.Subscribe(new(MoveUp));
-            MoveDownCommand.Subscribe(new(MoveDown));
+            DeleteCommand.Subscribe(Delete);
+            InsertAboveCommand.Subscribe(InsertAbove);
+            InsertBelowCommand.Subscribe(InsertBelow);
+            MoveUpCommand.Subscribe(MoveUp);
+            MoveDownCommand.Subscribe(MoveDown);
         }
         public void InsertBelow()
         {

@@ -49,9 +49,9 @@ namespace Codeer.LowCode.Blazor.Designer.ViewModels
         {
             _parent = parent;
             _moduleName = moduleName;
-            AddCommand.Subscribe(new(Add));
-            AddGroupCommand.Subscribe(new(AddGroup));
-            RemoveGroupCommand.Subscribe(new(RemoveGroup));
+            AddCommand.Subscribe(Add);
+            AddGroupCommand.Subscribe(AddGroup);
+            RemoveGroupCommand.Subscribe(RemoveGroup);
         }
 
         /// <summary>

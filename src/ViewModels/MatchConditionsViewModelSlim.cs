@@ -30,7 +30,7 @@ internal class MatchConditionsViewModelSlim : PropertyItemBase
     /// <param name="moduleName">画面名</param>
     /// <param name="sourceObject">変更するためのプロパティを取得するオブジェクト</param>
     public MatchConditionsViewModelSlim(AbstractPropertyControlViewModel parent, ModuleMatchCondition sourceObject, string moduleName) :
-        base(parent, typeof(PropertyItemBase).GetProperty(nameof(Name)!).AsPropertyInfo())
+        base(parent, typeof(PropertyItemBase).GetProperty(nameof(Name)).AsPropertyInfo())
     {
         _parent = parent;
         _moduleName = moduleName;

@@ -16,7 +16,7 @@ internal class PageFramePropertyViewModel : Base.AbstractPropertyControlViewMode
     public PageFramePropertyViewModel(ModulePageDesign design)
     {
         ModulePageDesign = design;
-        this.MainControlManager = MainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+        this.MainControlManager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
         this.Designer = MainControlManager.Vm;
         this.ModuleWindowType = ModuleWindowType.PageFrame;
 
@@ -34,7 +34,7 @@ internal class PageFramePropertyViewModel : Base.AbstractPropertyControlViewMode
         var listField = PropertyMapper.GeneratePropertiesUnsafe(
             this, ModulePageDesign.ListPageDesign.ListFieldDesign, DesignerScope.PageFrame);
         listField[0].Value.Insert(0, new InternalFieldTypePropertyItem(
-            this, ModulePageDesign.ListPageDesign, ((object)ModulePageDesign.ListPageDesign).GetType().GetProperty(nameof(ModulePageDesign.ListPageDesign.ListFieldDesign))!.AsPropertyInfo(), DesignerScope.PageFrame)
+            this, ModulePageDesign.ListPageDesign, ModulePageDesign.ListPageDesign.GetType().GetProperty(nameof(ModulePageDesign.ListPageDesign.ListFieldDesign))!.AsPropertyInfo(), DesignerScope.PageFrame)
             { Effect = _ => UpdateProperties() });
         list[0].Value.Add(new NestedPropertyItem(typeof(ListPageDesign).GetProperty(nameof(ModulePageDesign.ListPageDesign.ListFieldDesign))!.AsPropertyInfo(), listField));
         var results = PropertyMapper.GeneratePropertiesUnsafe(this, ModulePageDesign, DesignerScope.PageFrame);

@@ -83,7 +83,6 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Panes
             var outputItem = (sender as ListViewItem)?.DataContext as OutputItem;
             if (outputItem?.DesignCheckInfo is null) return;
 
-            var mainControlManager = DesignerApp.ServiceProvider.GetService<MainControlManager>();
             switch (outputItem.DesignCheckInfo.DesignCheckType)
             {
                 case DesignCheckType.AppSettings:

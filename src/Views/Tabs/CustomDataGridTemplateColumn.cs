@@ -44,10 +44,10 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
 
                     if (child is T)
                     {
-                        return (FrameworkElement)(object)child;
+                        return (FrameworkElement)child;
                     }
 
-                    queue.Enqueue((FrameworkElement)(object)child);
+                    queue.Enqueue((FrameworkElement)child);
                 }
             }
             return null;

@@ -198,7 +198,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
                 {
                     // current is TabLayout
                     location.LayoutType = GetNextLayoutType(next);
-                    location.Index = tl.Layouts.IndexOf((LayoutDesignBase)(GridLayoutDesign)next);
+                    location.Index = tl.Layouts.IndexOf((GridLayoutDesign)next);
                 }
 
                 // current is DetailLayoutなら、nextはCanvasLayout or TabLayout

@@ -120,7 +120,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
 
         public List<FieldDesignBase> GetFieldDesigns()
         {
-            var manager = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
+            _ = DesignerApp.ServiceProvider.GetRequiredService<MainControlManager>();
             return _viewModel.GetModule(_name)?.Fields ?? new();
         }
 
