@@ -106,7 +106,7 @@ public class ProjectTests : IDisposable
     [Fact]
     public void FolderDropsOnlyOutsideItsOwnSubtree()
     {
-        var root = Path.Combine(_dir, "Modules");
+        var root = Path.Combine(_dir, DesignDataFileManager.ModulesFolderName);
         SolutionTreeItemViewModel Folder(string path) => new(SolutionTreeItemType.Folder, Path.GetFileName(path), Path.Combine(root, path))
         {
             ModuleRootPath = root,

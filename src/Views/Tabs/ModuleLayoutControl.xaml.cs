@@ -93,7 +93,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
 
                 // Sometimes the code above will leave the keyboard focus on the root of the BlazorWebView's WebView.
                 // This will ensure that focus goes from there to the first tabbable element in the web content.
-                BlazorWebViewElement.WebView.CoreWebView2?.ExecuteScriptAsync("document.getElementById('blazor_focuselement').focus({preventScroll:true});");
+                BlazorWebViewElement.WebView.CoreWebView2?.ExecuteScriptAsync(InlineScripts.FocusInternalElement);
             }), DispatcherPriority.ApplicationIdle);
         }
 

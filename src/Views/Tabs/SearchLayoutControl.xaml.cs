@@ -69,7 +69,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.Tabs
             Dispatcher.BeginInvoke(() =>
             {
                 BlazorWebViewElement.WebView.Focus();
-                BlazorWebViewElement.WebView.CoreWebView2?.ExecuteScriptAsync("document.getElementById('blazor_focuselement').focus({preventScroll:true});");
+                BlazorWebViewElement.WebView.CoreWebView2?.ExecuteScriptAsync(InlineScripts.FocusInternalElement);
             }, DispatcherPriority.ApplicationIdle);
         }
 

@@ -1,6 +1,7 @@
 using Codeer.LowCode.Blazor.Components;
 using Codeer.LowCode.Blazor.Components.Fields;
 using Codeer.LowCode.Blazor.Designer.Views.Editors;
+using Codeer.LowCode.Blazor.Designer.Views.WebComponents.Consts;
 using Codeer.LowCode.Blazor.OperatingModel;
 using Codeer.LowCode.Blazor.Repository.Design;
 using Microsoft.AspNetCore.Components;
@@ -19,7 +20,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         [Inject]
         private MainControlManager MainControlManager { get; set; } = null!;
 
-        [CascadingParameter(Name = "CurrentModuleDesign")]
+        [CascadingParameter(Name = CascadingParameterNames.CurrentModuleDesign)]
         public ModuleDesign? CurrentModuleDesign { get; set; }
 
         [Parameter]

@@ -2,6 +2,7 @@ using Codeer.LowCode.Blazor.Components;
 using Codeer.LowCode.Blazor.Components.AppParts.PageFrame;
 using Codeer.LowCode.Blazor.Components.Fields;
 using Codeer.LowCode.Blazor.Designer.Views.Panes;
+using Codeer.LowCode.Blazor.Designer.Views.WebComponents.Consts;
 using Codeer.LowCode.Blazor.OperatingModel;
 using Codeer.LowCode.Blazor.Repository.Design;
 using Codeer.LowCode.Blazor.RequestInterfaces;
@@ -25,7 +26,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
 
         [Inject] MainControlManager MainControlManager { get; set; }
 
-        [CascadingParameter(Name = "CurrentModuleDesign")]
+        [CascadingParameter(Name = CascadingParameterNames.CurrentModuleDesign)]
         public ModuleDesign CurrentModuleDesign { get; set; }
 
         [CascadingParameter(Name = "LowCodeAppContext")]
@@ -79,7 +80,7 @@ namespace Codeer.LowCode.Blazor.Designer.Views.WebComponents
         [Parameter]
         public EventCallback OnDrop { get; set; }
 
-        [CascadingParameter(Name = "DragDropContext")]
+        [CascadingParameter(Name = CascadingParameterNames.DragDropContext)]
         internal DragDropContext DragDropContext { get; set; } = new DragDropContext(ModuleWindowType.ModuleLayout);
 
         [Parameter]

@@ -1,5 +1,6 @@
 using Codeer.LowCode.Blazor;
 using Codeer.LowCode.Blazor.Designer.Views.Tabs;
+using Codeer.LowCode.Blazor.Designer.Views.WebComponents.Consts;
 using Codeer.LowCode.Blazor.Repository.Design;
 using Codeer.LowCode.Blazor.Utils;
 using Microsoft.AspNetCore.Components;
@@ -33,7 +34,7 @@ public class TabLayoutDesigner : ComponentBase
     /// <summary>
     /// Current module for module window tab.
     /// </summary>
-    [CascadingParameter(Name = "CurrentModuleDesign")]
+    [CascadingParameter(Name = CascadingParameterNames.CurrentModuleDesign)]
     public ModuleDesign? CurrentModuleDesign { get; set; }
 
     /// <summary>
