@@ -54,9 +54,9 @@ internal abstract class AbstractPropertyControlViewModel
             .FirstOrDefault(item => item.PropertyInfo.Name == name) as T;
     }
 
-    protected static ReactivePropertyShim<List<KeyValuePair<string, List<PropertyItemBase>>>> Shim(
+    protected static ReactivePropertySlim<List<KeyValuePair<string, List<PropertyItemBase>>>> Shim(
         Func<List<KeyValuePair<string, List<PropertyItemBase>>>> propertyItemsFactory)
     {
-        return new ReactivePropertyShim<List<KeyValuePair<string, List<PropertyItemBase>>>>(propertyItemsFactory);
+        return new ReactivePropertySlim<List<KeyValuePair<string, List<PropertyItemBase>>>>(propertyItemsFactory());
     }
 }
